@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// No overrides, so it uses the default CombatUnit stats.
+/// </summary>
+public class AttackerScissors : AttackerUnit
+{
+
+}

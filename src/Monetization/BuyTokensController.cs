@@ -1,0 +1,45 @@
+using UnityEngine;
+
+namespace Monetization
+{
+  class BuyTokensController
+  {
+
+    /// <summary>
+    /// Static, so initialisation runs once per process, not once per screen.
+    /// </summary>
+    private static bool isInitialized = false;
+
+    public BuyTokensController(BuyTokensScreen view)
+    {
+      if (!isInitialized)
+        init();
+    }
+
+    /// <summary>
+    /// Only sets the flag; any store setup would go here.
+    /// </summary>
+    private void init()
+    {
+      isInitialized = true;
+    }
+
+    public void onSoomlaStoreInitialized()
+    {
+    }
+
+    public void OnUnexpectedErrorInStore(string message)
+    {
+      Debug.LogError("Error in Store: " + message);
+    }
+
+    public void onBillingNotSupported()
+    {
+      Debug.LogError("Billing not supported");
+    }
+
+    internal void packSelected(int packNumber)
+    {
+    }
+  }
+}

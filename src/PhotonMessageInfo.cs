@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty placeholder so callbacks keep their signatures.
+/// </summary>
+public class PhotonMessageInfo
+{
+}

@@ -1,0 +1,4 @@
+public class RoomOptions
+{
+  public int maxPlayers = 0;
+}
