@@ -28,7 +28,7 @@ public class Icons : MonoBehaviour
     {
         if (unit.unitType() == UnitType.AttackerFast)
             return singleton.highlightFast;
-        if (unit.unitType() == UnitType.AttackerHeavy)
+        if (unit.unitType() == UnitType.AttackerStrong)
             return singleton.highlightHeavy;
         if (unit.unitType() == UnitType.AttackerRanged)
             return singleton.highlightRanged;

@@ -261,7 +261,7 @@ public class MouseController : MonoBehaviour, EventObserver
             {
                 // Hits on map nodes or units are flattened to z = 0; other hits keep their z, and
                 // the selector ignores points with z > 0.
-                if (hitt.transform.GetComponent<Map.Node>() != null || hitt.transform.GetComponent<MobileUnit>() != null)
+                if (hitt.transform.GetComponent<Node>() != null || hitt.transform.GetComponent<MobileUnit>() != null)
                 {
                     dest = new Vector3(hitt.point.x, hitt.point.y, 0);
                 }

@@ -45,6 +45,11 @@ public class PhotonNetwork
 
   }
 
+  public static void RPC(object obj, string name, object i)
+  {
+
+  }
+
   public static void RPC(object obj, string name, object i, object j)
   {
 

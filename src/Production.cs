@@ -137,7 +137,7 @@ public class Production : UnitQueue, EventObserver
 
     private bool isPositionOccupied(Vector3 position)
     {
-        for (int i = 0; i < QUEUE_LENGTH; i++)
+        for (int i = 0; i < UnitQueue.QUEUE_SIZE; i++)
         {
             if (units[i].isAlive() && units[i] is MobileUnit &&
                 Vector3.Distance(position, (units[i] as MobileUnit).transform.position) < 0.999)
@@ -158,8 +158,8 @@ public class Production : UnitQueue, EventObserver
 		if (types == null || types.Length == 0) {
 			return;
 		}
-		units = new IUnit[QUEUE_LENGTH];
-		for (int i = 0; i < QUEUE_LENGTH; i++)
+		units = new IUnit[UnitQueue.QUEUE_SIZE];
+		for (int i = 0; i < UnitQueue.QUEUE_SIZE; i++)
 		{
 			// Fills the queue by cycling through the types. For example, types A and B with a
 			// queue length of 5 give A B A B A.
@@ -234,9 +234,9 @@ public class Production : UnitQueue, EventObserver
         int currentUnitIndex = (int)currentProgress;
         currentProgress += productionPoints;
         // Progress wraps around the queue length, so production cycles through the slots forever.
-        if (currentProgress >= QUEUE_LENGTH)
+        if (currentProgress >= UnitQueue.QUEUE_SIZE)
         {
-            currentProgress -= QUEUE_LENGTH;
+            currentProgress -= UnitQueue.QUEUE_SIZE;
         }
 
         currentUnit = units[currentUnitIndex];
@@ -267,9 +267,9 @@ public class Production : UnitQueue, EventObserver
             // While the slot's unit is alive, progress moves three times faster, so living units
             // are skipped quickly.
             currentProgress += GameTime.deltaTime * PRODUCTION_PER_SECOND * 3;
-            if (currentProgress >= QUEUE_LENGTH)
+            if (currentProgress >= UnitQueue.QUEUE_SIZE)
             {
-                currentProgress -= QUEUE_LENGTH;
+                currentProgress -= UnitQueue.QUEUE_SIZE;
             }
         }
     }

@@ -178,7 +178,7 @@ internal class ProductionExpert : AbstractExpert
     {
         // The upper bound of Random.Next is exclusive, so the last queue slot is never picked
         // here. With a size of 5 the result is 0 to 3.
-        int r = rand.Next(0, Production.MAX_QUEUE_SIZE - 1);
+        int r = rand.Next(0, UnitQueue.QUEUE_SIZE - 1);
         if (!isUnitNeeded(r))
         {
             return r;
@@ -190,7 +190,7 @@ internal class ProductionExpert : AbstractExpert
 
     private int getFirstAvailablePosition()
     {
-        for (int i = 0; i < Production.MAX_QUEUE_SIZE; i++)
+        for (int i = 0; i < UnitQueue.QUEUE_SIZE; i++)
         {
             if (!isUnitNeeded(i))
             {
@@ -204,7 +204,7 @@ internal class ProductionExpert : AbstractExpert
 
     private int getLastAvailablePosition()
     {
-        for (int i = Production.MAX_QUEUE_SIZE - 1; i >= 0; i--)
+        for (int i = UnitQueue.QUEUE_SIZE - 1; i >= 0; i--)
         {
             if (!isUnitNeeded(i))
             {
@@ -212,12 +212,12 @@ internal class ProductionExpert : AbstractExpert
             }
         }
         // When every slot holds a needed type this falls back to the last slot.
-        return Production.MAX_QUEUE_SIZE - 1;
+        return UnitQueue.QUEUE_SIZE - 1;
     }
 
     private bool isUnitNeeded(int positionInQueue)
     {
-        // This assumes the queue holds at least MAX_QUEUE_SIZE units, since every index up to that
+        // This assumes the queue holds at least QUEUE_SIZE units, since every index up to that
         // size is read.
         UnitType type = myProduction().units[positionInQueue].unitType();
         // Membership only, not counts. A slot counts as needed if its type appears anywhere in the

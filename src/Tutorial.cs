@@ -34,7 +34,7 @@ public class Tutorial : MonoBehaviour, EventObserver {
 	void Awake() {
 
 		//Only listen for the event if it is for the correct platform
-		if (platform == Platform.Both || 
+		if (platform == Platform.Any || 
             (platform == Platform.Handheld && (SystemInfo.deviceType == DeviceType.Handheld)) ||
 			(platform == Platform.Desktop && SystemInfo.deviceType == DeviceType.Desktop)){
 

@@ -93,7 +93,7 @@ namespace Map {
 		/// corner set.
 		/// </summary>
 		[RPC]
-		void build(int polygonId) {
+		internal void build(int polygonId) {
 			if(id == 0) {
 				Debug.Log ("Build polygon 0");
 			}
