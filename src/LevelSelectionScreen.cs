@@ -123,6 +123,7 @@ public class LevelSelectionScreen : MonoBehaviour
                 DisplayBonusLevel(i, btnRect);
             }
         }
+        UnlockAllDisplay();
     }
 
     private void DisplayDefaultLevel(int i, Rect btnRect)

@@ -129,7 +129,8 @@ internal class SteeringExpert : AbstractUnitControlExpert
                 {
                     Polygon target2 = getTargetPolygon(unit);
                     // getTargetPolygon may return null when no uncontrolled, unassigned polygon
-                    // lies within 999, and that would throw here.
+                    // lies within 999; the unit then keeps its current order.
+                    if (target2 == null) break;
                     MobileUnit defendingUnit = target2.getDefendingUnit();
                     if (defendingUnit != null && defendingUnit.getPlayer() != blackboard.read(Blackboard.Field.Me))
                     {

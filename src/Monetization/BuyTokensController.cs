@@ -17,10 +17,11 @@ namespace Monetization
     }
 
     /// <summary>
-    /// Only sets the flag; any store setup would go here.
+    /// Sets up the billing service with this controller's callbacks.
     /// </summary>
     private void init()
     {
+      Billing.BillingService.initialize(onSoomlaStoreInitialized, OnUnexpectedErrorInStore, onBillingNotSupported);
       isInitialized = true;
     }
 
@@ -40,6 +41,7 @@ namespace Monetization
 
     internal void packSelected(int packNumber)
     {
+      Billing.BillingService.buy(packNumber);
     }
   }
 }

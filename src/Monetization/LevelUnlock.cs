@@ -21,7 +21,7 @@ namespace Monetization
     private static Level selectedLevel;
     private static Campaign selectedCampaign;
     /// <summary>
-    /// Cleared whenever a popup opens or closes but never filled in this class.
+    /// Caches isLevelUnlocked's answers; cleared whenever a popup opens or closes.
     /// </summary>
     private static Dictionary<Level, bool> isUnlocked = new Dictionary<Level, bool>();
 
@@ -50,8 +50,12 @@ namespace Monetization
 
     public static bool isLevelUnlocked(Level level)
     {
-      // Every level reports unlocked, so campaign unlocks add no level names.
-      return true;
+      if (!isUnlocked.ContainsKey(level))
+      {
+        string[] unlockedLevels = PlayerPrefs.GetString("levels").Split(';');
+        isUnlocked[level] = System.Array.IndexOf(unlockedLevels, level.name) >= 0;
+      }
+      return isUnlocked[level];
     }
 
     internal static int numberOfLevels()
