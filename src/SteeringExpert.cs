@@ -467,9 +467,9 @@ internal class SteeringExpert : AbstractUnitControlExpert
                 dist = (p.transform.position - unit.transform.position).magnitude;
             }
         }
-        // The assignment is stored even when it is null. The key is the unit, so its earlier
-        // target is replaced.
-        unitToPolygon[unit] = targetPolygon;
+        // Only a found polygon is stored, since a null entry would throw in the checks above. The
+        // key is the unit, so its earlier target is replaced.
+        if (targetPolygon != null) unitToPolygon[unit] = targetPolygon;
         return targetPolygon;
     }
 

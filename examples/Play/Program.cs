@@ -16,7 +16,9 @@ namespace Play
 
 		public static void Main(string[] args)
 		{
-			Scenes.start(args.Length > 0 && args[0] == "modern");
+			Scenes.debugging = Array.IndexOf(args, "debug") >= 0;
+			Scenes.cheating = Array.IndexOf(args, "cheat") >= 0;
+			Scenes.start(Array.IndexOf(args, "modern") >= 0);
 			Engine.frame();
 			string line;
 			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
@@ -45,12 +47,12 @@ namespace Play
 				return;
 			switch (words[0]) {
 			case "click":
-				KeyCode key = has(words, "shift") ? KeyCode.LeftShift : has(words, "alt") ? KeyCode.LeftAlt : KeyCode.None;
-				if (key != KeyCode.None)
-					Engine.setKey(key, true);
+				KeyCode? key = has(words, "shift") ? KeyCode.LeftShift : has(words, "alt") ? KeyCode.LeftAlt : (KeyCode?)null;
+				if (key != null)
+					Engine.setKey(key.Value, true);
 				press(button(words), number(words[1]), number(words[2]), number(words[1]), number(words[2]));
-				if (key != KeyCode.None)
-					Engine.setKey(key, false);
+				if (key != null)
+					Engine.setKey(key.Value, false);
 				break;
 			case "drag":
 				press(button(words), number(words[1]), number(words[2]), number(words[3]), number(words[4]));

@@ -15,13 +15,17 @@ namespace Play
 		public const string menu = "MenuScene", modernMenu = "ModernMenuScene", modernLevel = "ModernLevel";
 		public static readonly string[] levelScenes = { "Level1", "Level2", "Level3", "Bonus1", "Bonus2", modernLevel };
 
-		// Map: two rows of four polygons; a wall splits the upper row in the middle, so the two
-		// upper middle polygons share no corner and paths go round the wall's lower end.
+		// Map: two rows of four polygons; a wall splits the lower row on the right, so the two
+		// polygons beside it share no corner and paths go round the wall's upper end (off the
+		// line between the bases).
 		static readonly float[] columns = { -9, -4.5f, 0, 4.5f, 9 };
 		static readonly float[] rows = { -2.5f, 2.5f, 7.5f };
 		const float wallHalfWidth = 0.4f;
 		static readonly Vector3 cameraPosition = new Vector3(0, 2.2f, 5);
 		static readonly Vector3 localBase = new Vector3(-8.2f, -1.3f, 0), aiBase = new Vector3(8.2f, 6.3f, 0);
+
+		/// <summary>What the level scenes' CheatMode says: the debug overlay on; the local player cheating.</summary>
+		public static bool debugging, cheating;
 
 		static Unit[] unitPrefabs;
 		static UnitSelection selectionPrefab;
@@ -183,6 +187,8 @@ namespace Play
 			selection.mainMenu = mainMenu;
 			selection.defaultCampaign = tutorial;
 			selection.extraCampaigns = new Campaign[] { bonus };
+			// The tabs' row sits below the token panel and above the levels.
+			selection.pctMarginLeftTopRightDown = new Vector4(5, 25, 5, 8);
 			selection.backBtnImg = tex("backBtnImg");
 			selection.backgroundImage = tex("levelSelectionBackgroundImage");
 			selection.unvisitedLevelImage = tex("unvisitedLevelImage");
@@ -394,14 +400,14 @@ namespace Play
 			add<UnitFactory>("UnitFactory").unitPrefabs = unitPrefabs;
 			add<VisibilityMonitor>("VisibilityMonitor").iconForUnknownUnit = new Material(Shader.Find("Diffuse")) { name = "iconForUnknownUnit", mainTexture = tex("iconForUnknownUnit") };
 
-			// Polygons: corners at the grid's points; the upper middle ones end at the wall.
+			// Polygons: corners at the grid's points; the two beside the wall end at it.
 			Dictionary<Vector2, PolygonCorner> corners = new Dictionary<Vector2, PolygonCorner>();
 			int id = 0;
 			for (int row = 0; row < 2; row++) {
 				for (int column = 0; column < 4; column++) {
 					float left = columns[column], right = columns[column + 1];
-					if (row == 1 && column == 1) right = -wallHalfWidth;
-					if (row == 1 && column == 2) left = wallHalfWidth;
+					if (row == 0 && column == 2) right -= wallHalfWidth;
+					if (row == 0 && column == 3) left += wallHalfWidth;
 					float bottom = rows[row], top = rows[row + 1];
 					GameObject polygon = polygonObject("Polygon " + id, id, new Vector3((left + right) / 2, (bottom + top) / 2, 0));
 					if (id == 0)
@@ -413,8 +419,8 @@ namespace Play
 					id++;
 				}
 			}
-			GameObject wall = obj("Wall", new Vector3(0, 5.25f, 0));
-			wall.AddComponent<BoxCollider>().size = new Vector3(2 * wallHalfWidth, 5.5f, 2);
+			GameObject wall = obj("Wall", new Vector3(columns[3], -0.5f, 0));
+			wall.AddComponent<BoxCollider>().size = new Vector3(2 * wallHalfWidth, 6, 2);
 			render(wall, "wall", Color.gray);
 
 			GameOverData data = add<GameOverData>("GameOverData");
@@ -447,7 +453,10 @@ namespace Play
 			icons.highlightRanged = tex("highlightRanged");
 			add<Game.GameStatistics>("GameStatistics");
 			add<AIandUnitManager>("AIandUnitManager");
-			add<CheatMode>("CheatMode");
+			CheatMode cheat = add<CheatMode>("CheatMode");
+			cheat.debugging = debugging;
+			if (cheating)
+				cheat.cheatingPlayer = local;
 			Tutorial hint = add<Tutorial>("Tutorial");
 			hint.text = "Capture the red base to win";
 			hint.durationSeconds = 5;

@@ -382,6 +382,7 @@ namespace UnityEngine
 
 		internal static Object instantiate(Object original, Vector3? position, Quaternion? rotation)
 		{
+			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			GameObject copy = cloneObject(source, null, map);

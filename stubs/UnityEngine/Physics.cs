@@ -1,6 +1,7 @@
 // Stands in for the Unity engine: colliders, bodies, the physics step in the x-y plane, raycasts and layers.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -185,11 +186,12 @@ namespace UnityEngine
 					if (!ReferenceEquals(body, null)) go.transform.position += body.velocity * dt;
 				}
 			List<Collider> cols = colliders();
+			List<Rigidbody> bodies = cols.Select(c => c.body()).ToList();
 			Dictionary<(Collider, Collider), bool> now = new Dictionary<(Collider, Collider), bool>();
 			for (int i = 0; i < cols.Count; i++)
 				for (int j = i + 1; j < cols.Count; j++) {
 					Collider a = cols[i], b = cols[j];
-					Rigidbody ra = a.body(), rb = b.body();
+					Rigidbody ra = bodies[i], rb = bodies[j];
 					if (ReferenceEquals(ra, rb)) continue;
 					Vector3 push;
 					if (!overlap(a, b, out push)) continue;

@@ -126,28 +126,4 @@ public class AITests
 		priorities = blackboard().read(Blackboard.Field.GoalPriority) as Dictionary<Unit, bool>;
 		Assert.All(mobileUnits(player("AI")), u => Assert.True(priorities[u]));
 	}
-
-	[Theory]
-	[InlineData("Level1")]
-	[InlineData("Level2")]
-	[InlineData("Level3")]
-	[InlineData("Bonus2")]
-	[InlineData("Modern")]
-	public void scratch(string name)
-	{
-		var err = new System.IO.StringWriter();
-		System.Console.SetError(err);
-		TestGame.level(name);
-		TestGame.command("run 1");
-		TestGame.play();
-		for (int t = 0; t < 12; t++) {
-			TestGame.command("run 15");
-			if (Application.loadedLevelName == "MenuScene" || Application.loadedLevelName == "ModernMenuScene") { System.Console.WriteLine(name + " ended at " + Time.time); break; }
-			var bb = blackboard();
-			string g = string.Join(" ", goals().Where(k => k.Key != null && k.Key.isAlive()).Select(k => k.Key.name.Replace("(Clone)", "") + ":" + k.Value));
-			System.Console.WriteLine(name + " " + Time.time + " plan=" + bb.read(Blackboard.Field.CurrentPlan) + " focus=" + bb.read(Blackboard.Field.OpponentUnitFocus) + " ai polys=" + polygonsOf(player("AI")) + " | " + g);
-		}
-		string e = err.ToString();
-		System.Console.WriteLine(name + " ERR " + e.Substring(0, System.Math.Min(2500, e.Length)));
-	}
 }

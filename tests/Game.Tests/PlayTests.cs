@@ -35,7 +35,7 @@ public class PlayTests
 		TestGame.level("Level1");
 		TestGame.play();
 		string objects = TestGame.command("objects");
-		Assert.Contains("Player base (-8, -1.2, 0)", objects);
+		Assert.Contains("Player base (-8.2, -1.3, 0)", objects);
 		Assert.Contains("colour 0,1,0 shown", objects);
 	}
 }

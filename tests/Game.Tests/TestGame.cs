@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Play;
 
@@ -9,9 +10,13 @@ using Play;
 /// </summary>
 static class TestGame
 {
-	/// <summary>Starts afresh at the menu (or the modern menu) and runs its first frame.</summary>
+	/// <summary>
+	/// Starts afresh at the menu (or the modern menu) and runs its first frame. A test's objects are
+	/// forgotten without OnDestroy, so their event listeners are dropped here, as a new run has none.
+	/// </summary>
 	public static void menu(bool modern = false)
 	{
+		typeof(Game.EventDispatcher).GetField("observers", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Scenes.start(modern);
 		Engine.frame();
 	}
