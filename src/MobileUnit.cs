@@ -284,7 +284,7 @@ public abstract class MobileUnit : Unit
 
         // Clicks closer than 0.5 to the unit are ignored.
         Vector3 pointToMouse = point - transform.position;
-        pointToMouse.y = 0;
+        pointToMouse.z = 0;
         if (pointToMouse.magnitude < 0.5) {
             return;
         }

@@ -26,7 +26,8 @@ namespace Play
 		}
 
 		/// <summary>
-		/// Runs one command line and returns what it prints, the game's console output included.
+		/// Runs one command line and returns what it prints, the game's Debug.Log output included
+		/// (warnings and errors go to the error stream as they come).
 		/// </summary>
 		public static string command(string line)
 		{
@@ -67,6 +68,8 @@ namespace Play
 			case "objects":
 				foreach (GameObject go in Engine.sceneObjects())
 					Console.WriteLine(describe(go));
+				break;
+			case "quit":
 				break;
 			default:
 				Console.WriteLine("commands: click X Y [right] [shift|alt], drag X1 Y1 X2 Y2 [right], run S, screen, objects, quit");

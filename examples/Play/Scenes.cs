@@ -358,7 +358,7 @@ namespace Play
 			GameObject floor = obj("Floor", new Vector3(0, 2.5f, -1.1f));
 			floor.AddComponent<BoxCollider>().size = new Vector3(40, 30, 1);
 
-			// Bothplayers' loading is announced first, so the map is built before polygons start.
+			// Both players' loading is announced first, so the map is built before the polygons start.
 			add<MultiplayerMode>("MultiplayerMode").gameObject.AddComponent<PhotonView>();
 
 			Production home = playerBase("Player base", localBase);

@@ -38,6 +38,9 @@ namespace UnityEngine
 		// Forgets every object, scene, prefab, resource, preference, input, the time and the GUI's records.
 		public static void reset()
 		{
+			// The old objects go as at a scene unload (OnDisable, OnDestroy); prefabs get no messages.
+			foreach (GameObject go in objects.ToArray())
+				if (go.transform.parentT == null) destroyNow(go);
 			foreach (GameObject go in objects.Concat(prefabs))
 				markDestroyed(go);
 			objects.Clear();
@@ -219,7 +222,9 @@ namespace UnityEngine
 			MethodInfo m = method(target.GetType(), name, args.Length);
 			if (m == null) return;
 			try {
-				m.Invoke(target, m.GetParameters().Length == 0 ? null : args);
+				// A message that returns IEnumerator runs as a coroutine, as in Unity.
+				if (m.Invoke(target, m.GetParameters().Length == 0 ? null : args) is IEnumerator routine && target is MonoBehaviour b)
+					startCoroutine(b, routine);
 			} catch (TargetInvocationException e) {
 				Console.Error.WriteLine(e.InnerException);
 			}

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,29 +10,42 @@ public class LevelTests
 	ITestOutputHelper output;
 	public LevelTests(ITestOutputHelper output) { this.output = output; }
 
-	[Fact]
-	public void explore()
+	static void win()
 	{
-		TestGame.menu();
-		TestGame.click("New Game");
-		TestGame.command("run 0.1");
-		output.WriteLine(Application.loadedLevelName);
-		TestGame.play();
 		Player local = GameObject.Find("Player").GetComponent<Player>();
 		for (int t = 0; t < 60; t++) {
 			TestGame.command("run 1");
 			Unit attacker = UnityEngine.Object.FindObjectsOfType<AttackerUnit>().FirstOrDefault(u => u.getPlayer() == local);
 			if (attacker != null) {
-				output.WriteLine("attacker at " + t + " " + attacker.name);
 				attacker.transform.position = GameObject.Find("AI base").transform.position;
 				break;
 			}
 		}
 		for (int t = 0; t < 30 && Application.loadedLevelName != "MenuScene"; t++)
 			TestGame.command("run 1");
-		output.WriteLine(Application.loadedLevelName);
 		TestGame.command("run 0.1");
+	}
+
+	[Fact]
+	public void explore()
+	{
+		var err = new StringWriter(); var old = Console.Error; Console.SetError(err);
+		try {
+		TestGame.menu();
+		TestGame.click("New Game");
+		TestGame.command("run 0.1");
+		TestGame.play();
+		TestGame.command("run 2");
+		GameObject.Find("Guard").GetComponent<MobileUnit>().damage(2);
+		TestGame.command("run 1");
+		TestGame.command("click 871 569");
+		TestGame.command("click 420 345");
+		TestGame.command("run 0.1");
+		output.WriteLine("--- restarted " + Application.loadedLevelName);
+		TestGame.play();
+		win();
+		output.WriteLine("--- after win " + Application.loadedLevelName);
 		output.WriteLine(TestGame.command("screen"));
-		output.WriteLine("saved " + PlayerPrefs.GetInt("savedLevel"));
+		} finally { Console.SetError(old); output.WriteLine("ERR:\n" + err); }
 	}
 }

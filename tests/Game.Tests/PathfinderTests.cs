@@ -110,7 +110,6 @@ public class PathfinderTests
 			Engine.frame();
 			Vector3 position = unit.transform.position;
 			highest = System.Math.Max(highest, position.y);
-			if (i % 50 == 0) System.Console.Error.WriteLine("DBG " + i + " " + position + " " + unit.getHealth() + " " + go.activeSelf + " " + unit.movePath.Count);
 			// Never beside the wall below its end (a unit is 0.5 in radius).
 			Assert.False(System.Math.Abs(position.x - centre.x) < half.x + 0.5f && position.y < end, "at " + position);
 		}
