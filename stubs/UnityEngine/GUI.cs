@@ -137,7 +137,7 @@ namespace UnityEngine
 
 		public static bool Button(Rect position, string text, GUIStyle style)
 		{
-			draw("button", position, text);
+			draw("button", position, string.IsNullOrEmpty(text) && style != null ? style.name : text);
 			return click((current, position, text), position);
 		}
 		public static bool Button(Rect position, Texture image, GUIStyle style)

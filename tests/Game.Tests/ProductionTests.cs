@@ -1,27 +1,126 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+/// <summary>
+/// Jobs 12 and 13: a base's queue produces its units in turn beside the base, faster with more
+/// territory (Production, PolygonProductionBoost, ProductionGUI); a slot switches to another type
+/// through the switch panel, faster with commanders (ProductionGUIController, Commander).
+/// </summary>
 public class ProductionTests
 {
-	ITestOutputHelper output;
-	public ProductionTests(ITestOutputHelper output) { this.output = output; }
+	static Production home()
+	{
+		return GameObject.Find("Player base").GetComponent<Production>();
+	}
+
+	// The bottom panel's unit buttons on the 960x600 screen: 72 pixels wide, 76 apart.
+	static void clickSlot(int slot)
+	{
+		TestGame.command("click " + (40 + 76 * slot) + " 550");
+	}
+
+	// The switch panel draws each available type's icon 72 pixels wide over its button.
+	static void switchTo(UnitType type)
+	{
+		Rect r = Engine.drawn.Last(d => d.kind == "texture" && d.text == type.ToString() && d.rect.width == 72).rect;
+		TestGame.command("click " + (int)(r.x + r.width / 2) + " " + (int)(r.y + r.height / 2));
+	}
 
 	[Fact]
-	public void explore()
+	public void theQueueProducesItsUnitsInTurnBesideTheBase()
 	{
 		TestGame.level("Level1");
 		TestGame.play();
-		Production home = GameObject.Find("Player base").GetComponent<Production>();
-		Player p = home.player;
-		for (int t = 0; t < 120; t += 5) {
-			TestGame.command("run 5");
-			output.WriteLine(t + " progress " + home.getProgress() + " upg " + p.getUpgrades().getAvailableUpgrades() + " " + string.Join(",", home.units.Select(u => u.unitType() + (u.isAlive() ? "*" : "") + (u is VirtualUnit ? "v" + ((u as VirtualUnit).getPlayer() == null ? "0" : "p") : ""))));
-		}
-		TestGame.command("click 804 550");
-		TestGame.command("click 724 550");
-		output.WriteLine("after " + p.getUpgrades().getAvailableUpgrades() + " " + p.getUpgrades().getUpgradesForUnit(UnitType.AttackerStrong));
+		TestGame.command("run 2");
+		// Slot 0's bar shows its progress: 0.1 a second, times 1.5 for the held polygon.
+		Assert.InRange(home().getProgress(), 0.3, 0.33);
+		Assert.NotNull(TestGame.drawn("AttackerStrong"));
+		Assert.Equal(10, Engine.drawn.Count(d => d.kind == "button" && d.rect.width == 72));
+
+		TestGame.command("run 5");
+		Unit first = home().units[0] as Unit;
+		Assert.True(first is AttackerStrong && first.isAlive());
+		Assert.Equal(home().player, first.getPlayer());
+		Assert.InRange(Vector3.Distance(first.transform.position, home().transform.position), 1, 1.1);
+		Assert.True(home().units[1] is VirtualUnit);
+
+		// A changed type waits 1.5 points' pause, then slot 1 follows.
+		TestGame.command("run 8");
+		Assert.True(home().units[1] is AttackerFast && home().units[1].isAlive());
+		Assert.True(home().units[2] is VirtualUnit);
+	}
+
+	[Fact]
+	public void theOtherSidesTerritorySlowsProduction()
+	{
+		TestGame.level("Level1");
+		TestGame.play();
+		TestGame.command("run 1");
+		double before = home().getProgress();
+		TestGame.command("run 2");
+		double alone = home().getProgress() - before;
+
+		Player ai = GameObject.Find("AI").GetComponent<Player>();
+		for (int i = 1; i < 8; i++)
+			GameObject.Find("Polygon " + i).GetComponent<Map.Polygon>().setControllingPlayer(ai);
+		before = home().getProgress();
+		TestGame.command("run 2");
+		double outnumbered = home().getProgress() - before;
+		// One polygon in eight: 0.625, pulled a third of the way to 1.5 early in the game.
+		Assert.InRange(alone / outnumbered, 1.5 / 0.92, 1.5 / 0.91);
+	}
+
+	[Fact]
+	public void theSwitchPanelSwitchesASlotAtOnceInSetupAndAfterItsTimerInPlay()
+	{
+		TestGame.level("Level1");
+		clickSlot(0);
+		Assert.NotNull(TestGame.drawn("switchBoxTexture"));
+		switchTo(UnitType.Upgrader);
+		Assert.Null(TestGame.drawn("switchBoxTexture"));
+		Assert.Equal(UnitType.Upgrader, home().units[0].unitType());
+
+		TestGame.play();
+		clickSlot(1);
+		switchTo(UnitType.AttackerStrong);
+		Assert.Equal(1, home().getSwitchPosition());
+		Assert.NotNull(TestGame.drawn("timerTexture"));
+		Assert.NotNull(TestGame.drawn("switchIconTexture"));
+		// Without commanders the timer runs at 0.008 a second.
+		double left = 1 - home().getSwitchProgress();
+		TestGame.command("run " + (left / 0.008 - 1).ToString(System.Globalization.CultureInfo.InvariantCulture));
+		Assert.Equal(UnitType.AttackerFast, home().units[1].unitType());
+		TestGame.command("run 2");
+		Assert.Equal(UnitType.AttackerStrong, home().units[1].unitType());
+		Assert.Equal(-1, home().getSwitchPosition());
+		Assert.Null(TestGame.drawn("timerTexture"));
+	}
+
+	[Fact]
+	public void aCommanderSpeedsTheSwitchAndSpawnsTheNewUnitAtOnce()
+	{
+		// Level3's queue cycles through every type, so slot 4 holds a Commander.
+		TestGame.level("Level3");
+		TestGame.play();
+		double before = home().getSwitchProgress();
+		TestGame.command("run 2");
+		Assert.InRange(home().getSwitchProgress() - before, 0.0159, 0.0161);
+		for (int i = 0; i < 60 && !home().units[4].isAlive(); i++)
+			TestGame.command("run 1");
+		Assert.True(home().units[4] is Commander);
+
+		clickSlot(9);
+		switchTo(UnitType.AttackerStrong);
+		before = home().getSwitchProgress();
+		TestGame.command("run 0.5");
+		// One commander adds 0.05 a second.
+		Assert.InRange(home().getSwitchProgress() - before, 0.0289, 0.0291);
+		for (int i = 0; i < 40 && home().getSwitchPosition() == 9; i++)
+			TestGame.command("run 0.5");
+		Unit switched = home().units[9] as Unit;
+		Assert.True(switched is AttackerStrong && switched.isAlive());
+		// Half health with one commander: 1 - 1 / (1 + 1).
+		Assert.InRange(switched.getHealth(), 0.5, 0.52);
 	}
 }

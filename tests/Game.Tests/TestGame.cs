@@ -11,8 +11,8 @@ using Play;
 static class TestGame
 {
 	/// <summary>
-	/// Starts afresh at the menu (or the modern menu) and runs its first frame. A test's objects are
-	/// forgotten without OnDestroy, so their event listeners are dropped here, as a new run has none.
+	/// Starts afresh at the menu (or the modern menu) and runs its first frame. The game's static
+	/// list of event listeners outlives the engine's reset, so it is emptied here, as a new run has none.
 	/// </summary>
 	public static void menu(bool modern = false)
 	{
