@@ -38,9 +38,9 @@ namespace Game {
 		public static void dispatch(Events eventType) {
 			if(observers != null && observers.ContainsKey(eventType)) {
 				// Iterates over a copy so observers can remove themselves inside onEvent without
-				// breaking the loop.
+				// breaking the loop. Observers destroyed with an earlier scene are skipped.
 				foreach(EventObserver observer in observers[eventType].ToArray()) {
-					if(observer != null) {
+					if((observer as Object) != null) {
 						observer.onEvent(eventType);
 					}
 				}

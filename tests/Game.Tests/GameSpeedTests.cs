@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -7,11 +8,12 @@ using Xunit;
 /// </summary>
 public class GameSpeedTests
 {
-	// Level1's bottom panel on the 960x600 screen: the slider spans x 844..956 at y 514..538;
-	// the replay and pause buttons sit below it; the dialog's first button is on the left,
-	// Continue on the right.
-	const string replayButton = "click 871 569", pauseButton = "click 929 569";
-	const string dialogFirstButton = "click 420 345", dialogContinue = "click 540 345";
+	// Drags the slider's knob past its right end: the top speed.
+	internal static void fastest()
+	{
+		Rect r = TestGame.drawn("sliderStyle").rect;
+		TestGame.command("drag " + (int)(r.x + r.width / 2) + " " + (int)(r.y + r.height / 2) + " " + (int)(r.x + r.width + 30) + " " + (int)(r.y + r.height / 2));
+	}
 
 	static Production home()
 	{
@@ -23,20 +25,20 @@ public class GameSpeedTests
 	{
 		TestGame.level("Level1");
 		TestGame.play();
-		TestGame.command("drag 900 526 990 526");
+		fastest();
 		Assert.Equal(2, GameTime.getSpeed());
 		double before = home().getProgress();
 		TestGame.command("run 1");
 		// 0.1 points a second, times 1.5 for the held polygon, times the speed of 2.
 		Assert.InRange(home().getProgress() - before, 0.29, 0.31);
 
-		TestGame.command(pauseButton);
+		TestGame.click("pauseButtonStyle");
 		Assert.NotNull(TestGame.drawn("Paused"));
 		before = home().getProgress();
 		TestGame.command("run 2");
 		Assert.Equal(before, home().getProgress());
 
-		TestGame.command(dialogContinue);
+		TestGame.click("continueButtonStyle");
 		Assert.Null(TestGame.drawn("Paused"));
 		TestGame.command("run 1");
 		Assert.True(home().getProgress() > before);
@@ -48,11 +50,12 @@ public class GameSpeedTests
 		TestGame.level("Level1");
 		TestGame.play();
 		TestGame.command("run 3");
-		TestGame.command(replayButton);
+		TestGame.click("replayButtonStyle");
 		Assert.NotNull(TestGame.drawn("Restart level?"));
 		Assert.True(GameTime.isPaused());
 
-		TestGame.command(dialogFirstButton);
+		// The dialog's Restart button shares the replay button's style and is drawn before it.
+		ProductionTests.clickIn(Engine.drawn.First(d => d.text == "replayButtonStyle").rect);
 		TestGame.command("run 0.1");
 		Assert.Equal("Level1", Application.loadedLevelName);
 		Assert.True(GameSetupMode.isInSetupMode());
@@ -67,9 +70,9 @@ public class GameSpeedTests
 	{
 		TestGame.level("Level1");
 		TestGame.play();
-		TestGame.command(pauseButton);
+		TestGame.click("pauseButtonStyle");
 		Assert.NotNull(TestGame.drawn("Quit"));
-		TestGame.command(dialogFirstButton);
+		TestGame.click("menuButtonStyle");
 		TestGame.command("run 0.1");
 		Assert.Equal("MenuScene", Application.loadedLevelName);
 		Assert.NotNull(TestGame.drawn("New Game"));

@@ -22,12 +22,10 @@ public class ModernLevelTests
 		Assert.True(first.isAlive());
 		Assert.True(Vector3.Distance(first.transform.position, away.transform.position) > 3);
 
-		// The bottom bar (16% by 25% of the 960x600 screen, bottom right): its pause button is
-		// the right one of the two below the slider; Quit is the dialog's left button.
-		TestGame.command("click 922 563");
+		TestGame.click("pauseButtonStyle");
 		Assert.True(GameTime.isPaused());
 		Assert.NotNull(TestGame.drawn("Paused"));
-		TestGame.command("click 430 354");
+		TestGame.click("menuButtonStyle");
 		TestGame.command("run 0.1");
 		Assert.Equal("ModernMenuScene", Application.loadedLevelName);
 		Assert.NotNull(TestGame.drawn("Start"));

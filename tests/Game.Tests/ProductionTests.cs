@@ -14,17 +14,20 @@ public class ProductionTests
 		return GameObject.Find("Player base").GetComponent<Production>();
 	}
 
-	// The bottom panel's unit buttons on the 960x600 screen: 72 pixels wide, 76 apart.
-	static void clickSlot(int slot)
+	internal static void clickIn(Rect r)
 	{
-		TestGame.command("click " + (40 + 76 * slot) + " 550");
+		TestGame.command("click " + (int)(r.x + r.width / 2) + " " + (int)(r.y + r.height / 2));
+	}
+
+	internal static void clickSlot(int slot)
+	{
+		clickIn(Engine.drawn.Where(d => d.text == "unitButtonStyle").ElementAt(slot).rect);
 	}
 
 	// The switch panel draws each available type's icon 72 pixels wide over its button.
 	static void switchTo(UnitType type)
 	{
-		Rect r = Engine.drawn.Last(d => d.kind == "texture" && d.text == type.ToString() && d.rect.width == 72).rect;
-		TestGame.command("click " + (int)(r.x + r.width / 2) + " " + (int)(r.y + r.height / 2));
+		clickIn(Engine.drawn.Last(d => d.kind == "texture" && d.text == type.ToString() && d.rect.width == 72).rect);
 	}
 
 	[Fact]
@@ -36,7 +39,7 @@ public class ProductionTests
 		// Slot 0's bar shows its progress: 0.1 a second, times 1.5 for the held polygon.
 		Assert.InRange(home().getProgress(), 0.3, 0.33);
 		Assert.NotNull(TestGame.drawn("AttackerStrong"));
-		Assert.Equal(10, Engine.drawn.Count(d => d.kind == "button" && d.rect.width == 72));
+		Assert.Equal(10, Engine.drawn.Count(d => d.text == "unitButtonStyle"));
 
 		TestGame.command("run 5");
 		Unit first = home().units[0] as Unit;

@@ -1,0 +1,82 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Selecting own units with the left button (shift adds, alt removes, a double click takes that
+/// type nearby, a triple click all of it) and ordering them with the right button.
+/// </summary>
+public class SelectionTests
+{
+	static MobileUnit[] strong;
+
+	static void place()
+	{
+		Battle.start("Level1");
+		strong = Enumerable.Range(0, 4).Select(i => Battle.unit<AttackerStrong>(Battle.me, i)).ToArray();
+		strong[0].transform.position = new Vector3(-3, 0, 0);
+		strong[1].transform.position = new Vector3(-1, 0, 0);
+		strong[2].transform.position = new Vector3(3, 4, 0);
+		strong[3].transform.position = new Vector3(-4, 4, 0);
+		TestGame.command("run 0.5");
+	}
+
+	static string click(MobileUnit unit, string how = "")
+	{
+		return TestGame.command("click " + Battle.screen(unit.transform.position) + " " + how);
+	}
+
+	static MobileUnit[] selected()
+	{
+		return Engine.sceneObjects().Select(go => go.GetComponent<UnitSelection>())
+			.Where(s => s != null && s.selected != null).Select(s => s.selected).ToArray();
+	}
+
+	[Fact]
+	public void aClickSelectsShiftAddsAndAltRemoves()
+	{
+		place();
+		click(strong[0]);
+		Assert.Equal(new[] { strong[0] }, selected());
+		TestGame.command("run 1");
+		click(strong[2], "shift");
+		Assert.Equal(2, selected().Length);
+		TestGame.command("run 1");
+		click(strong[0], "alt");
+		Assert.Equal(new[] { strong[2] }, selected());
+		TestGame.command("run 1");
+		TestGame.command("click 480 100");
+		Assert.Empty(selected());
+	}
+
+	[Fact]
+	public void aDoubleClickTakesItsTypeNearbyAndATripleClickAllOfIt()
+	{
+		place();
+		click(strong[0]);
+		click(strong[0]);
+		Assert.Equal(2, selected().Length);
+		Assert.Contains(strong[1], selected());
+		TestGame.command("run 1");
+		click(strong[0]);
+		click(strong[0]);
+		click(strong[0]);
+		Assert.Equal(4, selected().Length);
+		Assert.DoesNotContain(selected(), u => !(u is AttackerStrong));
+	}
+
+	[Fact]
+	public void theRightButtonOrdersAMoveEvenStraightAboveTheUnit()
+	{
+		place();
+		click(strong[0]);
+		TestGame.command("click " + Battle.screen(new Vector3(-3, 2, 0)) + " right");
+		TestGame.command("run 6");
+		Assert.InRange(strong[0].transform.position.y, 1.8f, 2.2f);
+		Assert.InRange(strong[0].transform.position.x, -3.2f, -2.8f);
+
+		TestGame.command("drag " + Battle.screen(new Vector3(-3, 2, 0)) + " " + Battle.screen(new Vector3(-1, 2, 0)) + " right");
+		TestGame.command("run 8");
+		Assert.InRange(strong[0].transform.position.x, -1.4f, -0.8f);
+	}
+}

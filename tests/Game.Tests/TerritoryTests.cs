@@ -1,0 +1,79 @@
+using UnityEngine;
+using Map;
+using Xunit;
+
+/// <summary>
+/// Territory: an attacker standing alone in a polygon captures it after a time that grows with its
+/// size (2.05 seconds here); the polygon takes its owner's colour, and taking the enemy's polygons
+/// speeds one's production up.
+/// </summary>
+public class TerritoryTests
+{
+	static Polygon polygon(int id)
+	{
+		return GameObject.Find("Polygon " + id).GetComponent<Polygon>();
+	}
+
+	/// <summary>A polygon's middle on the units' plane (the polygon itself lies below it).</summary>
+	static Vector3 centre(int id)
+	{
+		Vector3 position = polygon(id).transform.position;
+		return new Vector3(position.x, position.y, 0);
+	}
+
+	[Fact]
+	public void aUnitOrderedIntoAPolygonCapturesItInItsOwnersColour()
+	{
+		Battle.start("Level1");
+		MobileUnit strong = Battle.unit<AttackerStrong>(Battle.me);
+		strong.transform.position = new Vector3(-4, 0, 0);
+		TestGame.command("run 0.2");
+		TestGame.command("click " + Battle.screen(strong.transform.position));
+		TestGame.command("click " + Battle.screen(polygon(1).transform.position) + " right");
+		Assert.Null(polygon(1).getControllingPlayer());
+		Assert.Contains("Polygon 1 (-2.25, 0, -0.9) at 376.15,401.54 colour 0.56,0.84,1", TestGame.command("objects"));
+
+		TestGame.command("run 8");
+		Assert.Equal(Battle.me, polygon(1).getControllingPlayer());
+		Assert.Contains("Polygon 1 (-2.25, 0, -0.9) at 376.15,401.54 colour 0.7,1,0.7", TestGame.command("objects"));
+	}
+
+	[Fact]
+	public void captureTakesItsTimeAndNeedsAnUncontestedAttacker()
+	{
+		Battle.start("Level2");
+		MobileUnit strong = Battle.unit<AttackerStrong>(Battle.me);
+		strong.transform.position = centre(2);
+		TestGame.command("run 1.2");
+		Assert.Null(polygon(2).getControllingPlayer());
+		TestGame.command("run 1.8");
+		Assert.Equal(Battle.me, polygon(2).getControllingPlayer());
+
+		// An enemy attacker inside stops the capture; a defender can hold but never take one.
+		Battle.unit<AttackerStrong>(Battle.me, 1).transform.position = centre(5) + new Vector3(-1.5f, 0, 0);
+		Battle.unit<AttackerStrong>(Battle.ai).transform.position = centre(5) + new Vector3(1.5f, 0, 0);
+		Battle.unit<Defender>(Battle.me).transform.position = centre(6);
+		TestGame.command("run 5");
+		Assert.Null(polygon(5).getControllingPlayer());
+		Assert.Null(polygon(6).getControllingPlayer());
+	}
+
+	[Fact]
+	public void takingTheEnemysPolygonSpeedsProductionUp()
+	{
+		Battle.start("Level1");
+		MobileUnit enemy = Battle.unit<AttackerStrong>(Battle.ai);
+		enemy.transform.position = centre(3);
+		TestGame.command("run 3");
+		Assert.Equal(Battle.ai, polygon(3).getControllingPlayer());
+		float before = PolygonProductionBoost.getModifier(Battle.me);
+
+		enemy.transform.position = new Vector3(30, 0, 0);
+		Battle.unit<AttackerStrong>(Battle.me).transform.position = centre(3);
+		TestGame.command("run 3");
+		Assert.Equal(Battle.me, polygon(3).getControllingPlayer());
+		// Early in the game each share of 0.25 the enemy holds costs 1/3 of the top rate, 1.5.
+		Assert.Equal(1.5f - 0.25f / 3, before, 3);
+		Assert.Equal(1.5f, PolygonProductionBoost.getModifier(Battle.me), 3);
+	}
+}
