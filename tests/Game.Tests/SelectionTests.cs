@@ -66,17 +66,26 @@ public class SelectionTests
 	}
 
 	[Fact]
-	public void theRightButtonOrdersAMoveEvenStraightAboveTheUnit()
+	public void theRightButtonOrdersMovesEvenStraightAboveAUnitAndKeepsAGroupsSpacing()
 	{
 		place();
 		click(strong[0]);
 		TestGame.command("click " + Battle.screen(new Vector3(-3, 2, 0)) + " right");
 		TestGame.command("run 6");
-		Assert.InRange(strong[0].transform.position.y, 1.8f, 2.2f);
-		Assert.InRange(strong[0].transform.position.x, -3.2f, -2.8f);
+		Assert.InRange((strong[0].transform.position - new Vector3(-3, 2, 0)).magnitude, 0, 0.2f);
 
+		// Dragged, the trail ends where the button was last held (one step before release).
 		TestGame.command("drag " + Battle.screen(new Vector3(-3, 2, 0)) + " " + Battle.screen(new Vector3(-1, 2, 0)) + " right");
 		TestGame.command("run 8");
 		Assert.InRange(strong[0].transform.position.x, -1.4f, -0.8f);
+
+		// Each of a group goes to the point plus its offset from the group's middle.
+		strong[0].transform.position = new Vector3(-3, 2, 0);
+		TestGame.command("run 0.5");
+		click(strong[1], "shift");
+		TestGame.command("click " + Battle.screen(new Vector3(0, 4, 0)) + " right");
+		TestGame.command("run 10");
+		Assert.InRange((strong[0].transform.position - new Vector3(-1, 5, 0)).magnitude, 0, 0.2f);
+		Assert.InRange((strong[1].transform.position - new Vector3(1, 3, 0)).magnitude, 0, 0.2f);
 	}
 }
