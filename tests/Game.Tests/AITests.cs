@@ -126,4 +126,43 @@ public class AITests
 		priorities = blackboard().read(Blackboard.Field.GoalPriority) as Dictionary<Unit, bool>;
 		Assert.All(mobileUnits(player("AI")), u => Assert.True(priorities[u]));
 	}
+
+	// Takes one of the player's produced units onto the other base and plays until the menu.
+	static void captureTheBaseOf(string loser, string winner)
+	{
+		TestGame.play();
+		Player player = AITests.player(winner);
+		MobileUnit unit = null;
+		for (int i = 0; i < 60 && unit == null; i++) {
+			TestGame.command("run 1");
+			unit = mobileUnits(player).FirstOrDefault(u => u is AttackerUnit);
+		}
+		// The winner's unit takes no damage and is held on the base, and the loser's units are kept
+		// away from it, until the capture ends the match.
+		TestGame.find<CheatMode>().cheatingPlayer = player;
+		Player defender = AITests.player(loser);
+		Vector3 target = defender.production.transform.position;
+		for (int i = 0; i < 60 && Application.loadedLevelName != "MenuScene"; i++) {
+			unit.transform.position = target;
+			if (!defender.isDefeated())
+				foreach (MobileUnit own in mobileUnits(defender))
+					own.transform.position = new Vector3(30, 0, 0);
+			TestGame.command("run 1");
+		}
+	}
+
+	[Fact]
+	public void theAIsAdvantageRisesAfterAWinAndFallsAfterALoss()
+	{
+		TestGame.level("Level2");
+		float start = AdvantageForAIPlayer.getProductionAdvantage();
+		captureTheBaseOf("AI", "Player");
+		Assert.Equal(start + 0.04f, AdvantageForAIPlayer.getProductionAdvantage(), 4);
+
+		TestGame.click("continueButtonStyle");
+		for (int i = 0; i < 100 && Application.loadedLevelName != "Level3"; i++)
+			Engine.frame();
+		captureTheBaseOf("Player", "AI");
+		Assert.Equal(start - 0.04f, AdvantageForAIPlayer.getProductionAdvantage(), 4);
+	}
 }
