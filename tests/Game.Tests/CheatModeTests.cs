@@ -1,9 +1,10 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// The scene's CheatMode: its player's units run fast and take no damage, and its debugging switch
-/// turns the AI overlay on; the armour rule of ranged fire.
+/// turns the AI overlay and the polygons' share labels on; the armour rule of ranged fire.
 /// </summary>
 public class CheatModeTests
 {
@@ -94,10 +95,12 @@ public class CheatModeTests
 		TestGame.level("Level1");
 		TestGame.play();
 		Engine.run(1);
-		Assert.DoesNotContain(Engine.drawn, d => d.text.StartsWith("AI plan: "));
+		Assert.DoesNotContain(Engine.drawn, d => d.text.StartsWith("AI plan: ") || d.text.EndsWith("%"));
 
 		TestGame.find<CheatMode>().debugging = true;
 		Engine.run(0.1f);
 		Assert.Contains(Engine.drawn, d => d.text.StartsWith("AI plan: "));
+		// Each polygon's share of the map is labelled.
+		Assert.Equal(8, Engine.drawn.Count(d => d.kind == "label" && d.text.EndsWith("%")));
 	}
 }
