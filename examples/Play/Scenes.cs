@@ -165,10 +165,12 @@ namespace Play
 
 			Campaign tutorial = add<Campaign>("Tutorial");
 			tutorial.isDefault = true;
+			// Slow AI steering in Level2 and Level3, and no defenders in Level2 (the Territory AI's base
+			// guards), keep each level winnable in a few minutes.
 			tutorial.levels = new Level[] {
 				level("Level1", "Level1", 0, new[] { AI.Plan.Rush }, 0.5f, UnitType.AttackerStrong, UnitType.AttackerFast, UnitType.Upgrader),
-				level("Level2", "Level2", 0, new[] { AI.Plan.Territory }, 0.75f, UnitType.AttackerStrong, UnitType.AttackerFast, UnitType.AttackerRanged, UnitType.Defender, UnitType.Detector),
-				level("Level3", "Level3", 0, new[] { AI.Plan.Deception }, 1, (UnitType[])System.Enum.GetValues(typeof(UnitType)))
+				level("Level2", "Level2", 0, new[] { AI.Plan.Territory }, 0.25f, UnitType.AttackerStrong, UnitType.AttackerFast, UnitType.AttackerRanged, UnitType.Detector),
+				level("Level3", "Level3", 0, new[] { AI.Plan.Deception }, 0.25f, (UnitType[])System.Enum.GetValues(typeof(UnitType)))
 			};
 			Campaign bonus = add<Campaign>("Bonus");
 			bonus.levels = new Level[] {

@@ -79,7 +79,7 @@ public class CombatTests
 	[Fact]
 	public void upgradesRaiseAStrongUnitsFirepowerAndADefendersToughness()
 	{
-		Battle.start("Level2");
+		Battle.start("Level3");
 		MobileUnit defender = Battle.unit<Defender>(Battle.me);
 		MobileUnit strong = Battle.unit<AttackerStrong>(Battle.ai);
 		defender.transform.position = new Vector3(0, 3, 0);

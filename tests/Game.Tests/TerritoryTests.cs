@@ -41,7 +41,7 @@ public class TerritoryTests
 	[Fact]
 	public void captureTakesItsTimeAndNeedsAnUncontestedAttacker()
 	{
-		Battle.start("Level2");
+		Battle.start("Level3");
 		MobileUnit strong = Battle.unit<AttackerStrong>(Battle.me);
 		strong.transform.position = centre(2);
 		TestGame.command("run 1.2");
