@@ -12,16 +12,22 @@ public class SightTests
 		return unit.GetComponent<Renderer>().material.name.StartsWith("iconForUnknownUnit");
 	}
 
-	[Fact]
-	public void anEnemyShowsWithinSightAndItsTypeOnlyUpClose()
+	// An attacker of each side, 4 apart: the enemy is hidden.
+	static MobileUnit outOfSight(string level)
 	{
-		Battle.start("Level1");
-		MobileUnit mine = Battle.unit<AttackerStrong>(Battle.me);
+		Battle.start(level);
+		Battle.unit<AttackerStrong>(Battle.me).transform.position = new Vector3(-2, 3, 0);
 		MobileUnit enemy = Battle.unit<AttackerStrong>(Battle.ai);
-		mine.transform.position = new Vector3(-2, 3, 0);
 		enemy.transform.position = new Vector3(2, 3, 0);
 		TestGame.command("run 0.2");
 		Assert.False(enemy.isVisible());
+		return enemy;
+	}
+
+	[Fact]
+	public void anEnemyShowsWithinSightAndItsTypeOnlyUpClose()
+	{
+		MobileUnit enemy = outOfSight("Level1");
 		Assert.Matches(@"AttackerStrong\(Clone\) \(2, 3, 0\) at [0-9.,]+ colour 1,0,0 hidden", TestGame.command("objects"));
 
 		enemy.transform.position = new Vector3(0.5f, 3, 0);
@@ -38,13 +44,7 @@ public class SightTests
 	[Fact]
 	public void aDetectorSeesFartherAndACloakerHidesItsFriends()
 	{
-		Battle.start("Level3");
-		MobileUnit mine = Battle.unit<AttackerStrong>(Battle.me);
-		MobileUnit enemy = Battle.unit<AttackerStrong>(Battle.ai);
-		mine.transform.position = new Vector3(-2, 3, 0);
-		enemy.transform.position = new Vector3(2, 3, 0);
-		TestGame.command("run 0.2");
-		Assert.False(enemy.isVisible());
+		MobileUnit enemy = outOfSight("Level3");
 		Battle.unit<Detector>(Battle.me).transform.position = new Vector3(-2, 4, 0);
 		TestGame.command("run 0.2");
 		Assert.True(enemy.isVisible());
