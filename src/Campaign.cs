@@ -48,7 +48,15 @@ public class Campaign : LevelList
 		PlayerPrefs.SetInt(progressKey(), 0);
 	}
 
+	/// <summary>
+	/// A locked level of an extra campaign is not begun: its unlock popup opens instead, as a
+	/// click on it in the level selection does.
+	/// </summary>
 	public override void beginGame(int index) {
+		if (!isDefault && !Monetization.LevelUnlock.isLevelUnlocked(levels[index])) {
+			Monetization.LevelUnlock.unlockLevel(levels[index]);
+			return;
+		}
 		isPlayingCampaign = true;
 		playingLevel = index;
 		PlayerPrefs.SetString("currentCampaign", name);
@@ -58,7 +66,7 @@ public class Campaign : LevelList
 	/// <summary>
 	/// Goes on at the first level not yet won.
 	/// </summary>
-	public new void beginGame() {
+	public override void beginGame() {
 		beginGame(PlayerPrefs.GetInt(progressKey()));
 	}
 

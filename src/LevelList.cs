@@ -19,7 +19,7 @@ public class LevelList : MonoBehaviour
 	/// Begins the level that getLevel gives for the first index; a subclass that picks its own
 	/// level in getLevel ignores the index.
 	/// </summary>
-	public void beginGame() {
+	public virtual void beginGame() {
 		begin(getLevel(0));
 	}
 

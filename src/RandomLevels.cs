@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class RandomLevels : LevelList
 {
-	public new void beginGame() {
+	public override void beginGame() {
 		// A quick game is no campaign, so winning it records no progress.
 		Campaign.isPlayingCampaign = false;
 		beginGame(Random.Range(0, levels.Length));

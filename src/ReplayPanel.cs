@@ -115,6 +115,8 @@ public class ReplayPanel : MonoBehaviour {
 	private void btn1Clicked() {
 		if (this.showMenuButton) {
 
+			// The pause panel holds the time still; the menu runs on it.
+			GameTime.pause(false);
 			Application.LoadLevel(this.menuScene);
 
 		} else {

@@ -76,5 +76,16 @@ public class GameSpeedTests
 		TestGame.command("run 0.1");
 		Assert.Equal("MenuScene", Application.loadedLevelName);
 		Assert.NotNull(TestGame.drawn("New Game"));
+
+		// The menu runs: the Bonus tab's explanation box slides in, rests and leaves.
+		PlayerPrefs.SetInt("HasPlayed", 1);
+		PlayerPrefs.SetInt("savedLevel", 1);
+		TestGame.command("run 0.1");
+		TestGame.click("Levels");
+		TestGame.click("Bonus");
+		TestGame.command("run 2");
+		Assert.Equal(0, TestGame.drawn("explanationBoxTexture").rect.y);
+		TestGame.command("run 8");
+		Assert.Null(TestGame.drawn("explanationBoxTexture"));
 	}
 }

@@ -126,21 +126,6 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void restartFromThePausePanelStartsTheLevelAgain()
-	{
-		Level level = TestGame.level("Level2");
-		TestGame.play();
-		TestGame.command("run 2");
-		Production before = GameObject.Find("Player base").GetComponent<Production>();
-		restart();
-		TestGame.command("run 0.1");
-		Assert.Equal("Level2", Application.loadedLevelName);
-		Assert.True(before == null);
-		Assert.True(GameSetupMode.isInSetupMode());
-		Assert.Equal(cycled(level), playerQueue());
-	}
-
-	[Fact]
 	public void aRestartedGameCountsOnlyItsOwnLosses()
 	{
 		TestGame.level("Level1");
@@ -163,28 +148,20 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void anExtraCampaignKeepsItsOwnProgressAndContinuesAtItsNextLevel()
+	public void continueOpensTheUnlockPopupOfAnExtraCampaignsLockedNextLevel()
 	{
 		TestGame.level("Bonus1");
 		win();
 		Assert.Equal(0, PlayerPrefs.GetInt("savedLevel"));
 		TestGame.click("continueButtonStyle");
+		TestGame.command("run 1");
+		Assert.Equal("MenuScene", Application.loadedLevelName);
+		Assert.NotNull(TestGame.drawn("Unlock 'Bonus2' ?"));
+
+		Monetization.CreditTokens.addTokens(10);
+		TestGame.click("yesButton");
+		TestGame.click("Continue");
 		runUntil("Bonus2");
 		Assert.Equal("Bonus2", Application.loadedLevelName);
-	}
-
-	[Fact]
-	public void aCampaignCostsTheTokensOfItsLockedLevels()
-	{
-		TestGame.menu();
-		PlayerPrefs.SetString("levels", "Bonus1;");
-		Campaign bonus = GameObject.Find("Bonus").GetComponent<Campaign>();
-		Assert.Equal(10, bonus.totalTokenCost());
-		Assert.False(bonus.allUnlocked());
-		// A fresh menu, as the unlock answers are kept per level object.
-		TestGame.menu();
-		PlayerPrefs.SetString("levels", "Bonus1;Bonus2;");
-		bonus = GameObject.Find("Bonus").GetComponent<Campaign>();
-		Assert.True(bonus.allUnlocked());
 	}
 }

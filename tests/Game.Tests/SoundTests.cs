@@ -29,6 +29,7 @@ public class SoundTests
 	{
 		TestGame.level("Level1");
 		Assert.False(SoundManager.soundManager.DoesSoundExist(TrackName.mainMenuMusicSound));
-		Assert.NotEmpty(playing());
+		// One of the level music tracks the scene's sound manager offers.
+		Assert.Contains(playing(), name => name == TrackName.levelMusicSound1.ToString() || name == TrackName.levelMusicSound2.ToString());
 	}
 }

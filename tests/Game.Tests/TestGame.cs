@@ -43,6 +43,13 @@ static class TestGame
 			menu();
 			level = GameObject.Find(name).GetComponent<Level>();
 			Campaign campaign = UnityEngine.Object.FindObjectsOfType<Campaign>().First(c => Array.IndexOf(c.levels, level) >= 0);
+			if (!campaign.isDefault) {
+				// Unlocked as a player does: the level's tokens, then Yes in its unlock popup.
+				Monetization.CreditTokens.addTokens(level.tokenCost);
+				Monetization.LevelUnlock.unlockLevel(level);
+				Engine.frame();
+				click("yesButton");
+			}
 			campaign.beginGame(Array.IndexOf(campaign.levels, level));
 		}
 		for (int i = 0; i < 100 && Application.loadedLevelName != level.sceneName; i++)
