@@ -106,8 +106,13 @@ namespace Play
 			}
 			Renderer renderer = go.GetComponent<Renderer>();
 			if (renderer != null) {
-				Color c = renderer.material.color;
-				text.Append(" colour " + f(c.r) + "," + f(c.g) + "," + f(c.b) + (renderer.enabled ? " shown" : " hidden"));
+				// A unit shown before its Start ran has no material yet.
+				Material material = renderer.material;
+				if (material == null)
+					text.Append(" no material");
+				else
+					text.Append(" material " + material.name + " colour " + f(material.color.r) + "," + f(material.color.g) + "," + f(material.color.b));
+				text.Append(renderer.enabled ? " shown" : " hidden");
 			}
 			return text.ToString();
 		}

@@ -259,14 +259,15 @@ namespace Play
 
 		// ---- prefabs
 
-		static GameObject unitObject(string name, System.Type type, Vector3 position, Color color)
+		// Units carry no colour of their own (white): the game paints them in their player's.
+		static GameObject unitObject(string name, System.Type type, Vector3 position)
 		{
 			GameObject go = obj(name, position);
 			go.tag = "Unit";
 			go.layer = 8;
 			go.AddComponent<SphereCollider>().radius = 0.5f;
 			go.AddComponent<Rigidbody>();
-			render(go, type.Name, color);
+			render(go, type.Name, Color.white);
 			if (type == typeof(AttackerRanged))
 				obj("turret", position).AddComponent<ParticleSystem>().transform.parent = go.transform;
 			go.AddComponent(type);
@@ -287,7 +288,7 @@ namespace Play
 			System.Array types = System.Enum.GetValues(typeof(UnitType));
 			unitPrefabs = new Unit[types.Length];
 			foreach (UnitType type in types) {
-				GameObject unit = unitObject(type.ToString(), System.Type.GetType(type.ToString() + ", Game"), Vector3.zero, Color.white);
+				GameObject unit = unitObject(type.ToString(), System.Type.GetType(type.ToString() + ", Game"), Vector3.zero);
 				Engine.makePrefab(unit);
 				Resources.register(type.ToString(), unit);
 				unitPrefabs[(int)type] = unit.GetComponent<Unit>();
@@ -312,7 +313,9 @@ namespace Play
 			render(go, "polygon", Color.white);
 			Polygon polygon = go.AddComponent<Polygon>();
 			polygon.id = id;
-			polygon.magnitude = 0.5f;
+			// Four held polygons weigh past PolygonProductionBoost's early-game total of 3, so from then on
+			// more territory means faster production.
+			polygon.magnitude = 0.9f;
 			return go;
 		}
 
@@ -469,7 +472,7 @@ namespace Play
 
 			// A defender placed for the local player beside its base, and a supply crate on its
 			// way to it.
-			GameObject guard = unitObject("Guard", typeof(Defender), localBase + new Vector3(2, 1.5f, 0), Color.green);
+			GameObject guard = unitObject("Guard", typeof(Defender), localBase + new Vector3(2, 1.5f, 0));
 			guard.AddComponent<ControlledUnit>().player = local;
 			GameObject crate = obj("Supply", localBase + new Vector3(4, 3, 0));
 			render(crate, "supply", Color.white);

@@ -1,13 +1,9 @@
+// Stands in for the store's billing service, which is not part of this build: it answers every
+// purchase as unpaid, through the "billing not supported" callback, and never adds tokens.
 using System;
 
 namespace Billing
 {
-  /**
-   * Stands in for the store's billing service, which is not part of this build.
-   *
-   * Answers every purchase as unpaid, through the "billing not supported" callback; it never adds
-   * tokens.
-   */
   public static class BillingService
   {
     private static Action billingNotSupported;

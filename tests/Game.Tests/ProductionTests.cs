@@ -55,26 +55,6 @@ public class ProductionTests
 	}
 
 	[Fact]
-	public void theOtherSidesTerritorySlowsProduction()
-	{
-		TestGame.level("Level1");
-		TestGame.play();
-		TestGame.command("run 1");
-		double before = home().getProgress();
-		TestGame.command("run 2");
-		double alone = home().getProgress() - before;
-
-		Player ai = GameObject.Find("AI").GetComponent<Player>();
-		for (int i = 1; i < 8; i++)
-			GameObject.Find("Polygon " + i).GetComponent<Map.Polygon>().setControllingPlayer(ai);
-		before = home().getProgress();
-		TestGame.command("run 2");
-		double outnumbered = home().getProgress() - before;
-		// One polygon in eight: 0.625, pulled a third of the way to 1.5 early in the game.
-		Assert.InRange(alone / outnumbered, 1.5 / 0.92, 1.5 / 0.91);
-	}
-
-	[Fact]
 	public void theSwitchPanelSwitchesASlotAtOnceInSetupAndAfterItsTimerInPlay()
 	{
 		TestGame.level("Level1");

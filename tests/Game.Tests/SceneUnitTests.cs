@@ -16,7 +16,7 @@ public class SceneUnitTests
 		Unit guard = GameObject.Find("Guard").GetComponent<Unit>();
 		Assert.Equal(player, guard.getPlayer());
 		Assert.Equal(player, GameObject.Find("Polygon 0").GetComponent<Polygon>().getControllingPlayer());
-		Assert.Contains("Guard (-6.2, 0.2, 0) at 193.85,392.31 colour 0,1,0 shown", TestGame.command("objects"));
+		Assert.Contains("Guard (-6.2, 0.2, 0) at 193.85,392.31 material Defender colour 0,1,0 shown", TestGame.command("objects"));
 
 		// Set-up is paused, so nothing but the crate heals the guard.
 		guard.addHealth(-0.5);

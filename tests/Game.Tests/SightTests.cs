@@ -7,9 +7,10 @@ using Xunit;
 /// </summary>
 public class SightTests
 {
-	static bool unknown(MobileUnit unit)
+	// The enemy's line in the start's objects listing: where it stands, its material and colour.
+	static void listed(string line)
 	{
-		return unit.GetComponent<Renderer>().material.name.StartsWith("iconForUnknownUnit");
+		Assert.Matches(@"AttackerStrong\(Clone\) " + line, TestGame.command("objects"));
 	}
 
 	// An attacker of each side, 4 apart: the enemy is hidden.
@@ -28,17 +29,15 @@ public class SightTests
 	public void anEnemyShowsWithinSightAndItsTypeOnlyUpClose()
 	{
 		MobileUnit enemy = outOfSight("Level1");
-		Assert.Matches(@"AttackerStrong\(Clone\) \(2, 3, 0\) at [0-9.,]+ colour 1,0,0 hidden", TestGame.command("objects"));
+		listed(@"\(2, 3, 0\) at [0-9.,]+ material AttackerStrong[ ()A-Za-z]* colour 1,0,0 hidden");
 
 		enemy.transform.position = new Vector3(0.5f, 3, 0);
 		TestGame.command("run 0.2");
-		Assert.True(enemy.isVisible());
-		Assert.True(unknown(enemy));
+		listed(@"\(0.5, 3, 0\) at [0-9.,]+ material iconForUnknownUnit \(Instance\) colour 1,0,0 shown");
 
 		enemy.transform.position = new Vector3(-1.1f, 3, 0);
 		TestGame.command("run 0.2");
-		Assert.True(enemy.isVisible());
-		Assert.False(unknown(enemy));
+		listed(@"\([-0-9.]+, [-0-9.]+, 0\) at [0-9.,]+ material AttackerStrong[ ()A-Za-z]* colour 1,0,0 shown");
 	}
 
 	[Fact]

@@ -4,8 +4,8 @@ using Xunit;
 
 /// <summary>
 /// Territory: an attacker standing alone in a polygon captures it after a time that grows with its
-/// size (2.05 seconds here); the polygon takes its owner's colour, and taking the enemy's polygons
-/// speeds one's production up.
+/// size (3.61 seconds here); the polygon takes its owner's colour; the other side's polygons slow
+/// one's production and one's own speed it up.
 /// </summary>
 public class TerritoryTests
 {
@@ -31,11 +31,11 @@ public class TerritoryTests
 		TestGame.command("click " + Battle.screen(strong.transform.position));
 		TestGame.command("click " + Battle.screen(polygon(1).transform.position) + " right");
 		Assert.Null(polygon(1).getControllingPlayer());
-		Assert.Contains("Polygon 1 (-2.25, 0, -0.9) at 376.15,401.54 colour 0.56,0.84,1", TestGame.command("objects"));
+		Assert.Contains("Polygon 1 (-2.25, 0, -0.9) at 376.15,401.54 material polygon colour 0.74,0.9,1", TestGame.command("objects"));
 
 		TestGame.command("run 8");
 		Assert.Equal(Battle.me, polygon(1).getControllingPlayer());
-		Assert.Contains("Polygon 1 (-2.25, 0, -0.9) at 376.15,401.54 colour 0.7,1,0.7", TestGame.command("objects"));
+		Assert.Contains("Polygon 1 (-2.25, 0, -0.9) at 376.15,401.54 material polygon colour 0.82,1,0.82", TestGame.command("objects"));
 	}
 
 	[Fact]
@@ -44,9 +44,9 @@ public class TerritoryTests
 		Battle.start("Level3");
 		MobileUnit strong = Battle.unit<AttackerStrong>(Battle.me);
 		strong.transform.position = centre(2);
-		TestGame.command("run 1.2");
+		TestGame.command("run 3.2");
 		Assert.Null(polygon(2).getControllingPlayer());
-		TestGame.command("run 1.8");
+		TestGame.command("run 0.6");
 		Assert.Equal(Battle.me, polygon(2).getControllingPlayer());
 
 		// An enemy attacker inside stops the capture; a defender can hold but never take one.
@@ -59,21 +59,24 @@ public class TerritoryTests
 	}
 
 	[Fact]
-	public void takingTheEnemysPolygonSpeedsProductionUp()
+	public void theOtherSidesCapturesSlowProductionAndOnesOwnSpeedItUp()
 	{
 		Battle.start("Level1");
-		MobileUnit enemy = Battle.unit<AttackerStrong>(Battle.ai);
-		enemy.transform.position = centre(3);
-		TestGame.command("run 3");
-		Assert.Equal(Battle.ai, polygon(3).getControllingPlayer());
-		float before = PolygonProductionBoost.getModifier(Battle.me);
-
-		enemy.transform.position = new Vector3(30, 0, 0);
-		Battle.unit<AttackerStrong>(Battle.me).transform.position = centre(3);
-		TestGame.command("run 3");
-		Assert.Equal(Battle.me, polygon(3).getControllingPlayer());
-		// Early in the game each share of 0.25 the enemy holds costs 1/3 of the top rate, 1.5.
-		Assert.Equal(1.5f - 0.25f / 3, before, 3);
 		Assert.Equal(1.5f, PolygonProductionBoost.getModifier(Battle.me), 3);
+
+		// The AI takes the three polygons of the lower row beside the player's: 0.81 of 3.24 held
+		// is the player's.
+		for (int i = 1; i <= 3; i++)
+			Battle.unit<AttackerStrong>(Battle.ai, i - 1).transform.position = centre(i);
+		TestGame.command("run 4");
+		Assert.Equal(Battle.ai, polygon(3).getControllingPlayer());
+		Assert.Equal(0.75f, PolygonProductionBoost.getModifier(Battle.me), 3);
+
+		// The player takes two of the upper row: half of what is held.
+		Battle.unit<AttackerStrong>(Battle.me).transform.position = centre(4);
+		Battle.unit<AttackerStrong>(Battle.me, 1).transform.position = centre(5);
+		TestGame.command("run 4");
+		Assert.Equal(Battle.me, polygon(5).getControllingPlayer());
+		Assert.Equal(1f, PolygonProductionBoost.getModifier(Battle.me), 3);
 	}
 }
