@@ -53,8 +53,9 @@ public class Campaign : LevelList
 	/// click on it in the level selection does.
 	/// </summary>
 	public override void beginGame(int index) {
-		if (!isDefault && !Monetization.LevelUnlock.isLevelUnlocked(levels[index])) {
-			Monetization.LevelUnlock.unlockLevel(levels[index]);
+		Level level = levels[index];
+		if (!isDefault && !Monetization.LevelUnlock.isLevelUnlocked(level)) {
+			Monetization.LevelUnlock.unlockLevel(level);
 			return;
 		}
 		isPlayingCampaign = true;

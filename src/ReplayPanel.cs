@@ -115,7 +115,7 @@ public class ReplayPanel : MonoBehaviour {
 	private void btn1Clicked() {
 		if (this.showMenuButton) {
 
-			// The pause panel holds the time still; the menu runs on it.
+			// The pause panel stopped the time; the menu needs it running.
 			GameTime.pause(false);
 			Application.LoadLevel(this.menuScene);
 
