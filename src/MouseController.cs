@@ -141,8 +141,7 @@ public class MouseController : MonoBehaviour, EventObserver
     {
         // Number of active touches
         int validTouches = 0;
-        // Default hits have a null collider and a zero point when the raycast misses, and the code
-        // below reads them either way.
+        // Default hits have a null collider and a zero point when the raycast misses.
         RaycastHit hit = new RaycastHit();
         RaycastHit hit2 = new RaycastHit();
 
@@ -181,12 +180,12 @@ public class MouseController : MonoBehaviour, EventObserver
             }
         }
 
-        if (validTouches == 1)
+        // A touch whose ray hits nothing neither taps nor drags, as a mouse click that hits
+        // nothing.
+        if (validTouches == 1 && hit.collider != null)
         {
             if (Input.GetMouseButtonDown(0) && isMouseOverMap())
             {
-                // A touch that hits nothing leaves the collider null, so this line needs the ray
-                // to have hit something.
                 Transform transform = hit.collider.transform;
                 MobileUnit unit = transform.GetComponent<MobileUnit>();
                 dragStartPoint = hit.point;
@@ -257,6 +256,7 @@ public class MouseController : MonoBehaviour, EventObserver
             Physics.Raycast(ray, out hitt, 10f);
 
             Vector3 dest = hitt.point;
+            // A release whose ray hits nothing drops the pending destination.
             if (hitt.transform != null)
             {
                 // Hits on map nodes or units are flattened to z = 0; other hits keep their z, and
@@ -266,10 +266,9 @@ public class MouseController : MonoBehaviour, EventObserver
                     dest = new Vector3(hitt.point.x, hitt.point.y, 0);
                 }
 
+                UnitSelector.ClearDragTrail();
+                UnitSelector.SetDestination(dest);
             }
-
-            UnitSelector.ClearDragTrail();
-            UnitSelector.SetDestination(dest);
             hasSelectedPosition = false;
         }
 
@@ -298,6 +297,7 @@ public class MouseController : MonoBehaviour, EventObserver
                 selectionBox[3].SetPosition(0, new Vector3(hit.point.x, hit2.point.y, 3));
                 selectionBox[3].SetPosition(1, new Vector3(hit.point.x, hit.point.y, 3));
                 // While we are defining the selection box, we don't have yet start movement
+                unitsDragHit.Clear();
                 foreach (IUnit u in controllingPlayer.production.units)
                 {
                     if (u is MobileUnit && u.isAlive() && IsWithinSelection(u as MobileUnit))

@@ -125,6 +125,10 @@ public class UnitSelector
         UnSelection(selectedUnit);
 
         IList<MobileUnit> allOfTypeUnits = new List<MobileUnit>();
+        // Ranges are measured from the units unselected so far, not from the selection markers:
+        // every selected unit stands at its own marker.
+        IList<MobileUnit> unselected = new List<MobileUnit>();
+        unselected.Add(selectedUnit);
 
         foreach (IUnit unit in selectedUnit.getPlayer().production.units)
         {
@@ -140,9 +144,10 @@ public class UnitSelector
         {
             for (int j = allOfTypeUnits.Count - 1; j >= 0; j--)
             {
-                if (IsCloseToSelected(allOfTypeUnits[j]))
+                if (IsCloseTo(allOfTypeUnits[j], unselected))
                 {
                     UnSelection(allOfTypeUnits[j]);
+                    unselected.Add(allOfTypeUnits[j]);
                     allOfTypeUnits.RemoveAt(j);
                 }
             }
@@ -181,6 +186,10 @@ public class UnitSelector
                 allOfTypeUnits.RemoveAt(j);
 
             }
+        }
+        if (gui != null)
+        {
+            gui.setSelectedUnit(selectedUnit);
         }
 
     }
@@ -252,16 +261,17 @@ public class UnitSelector
         else if (allSelections.Count >= 2)
         {
             Vector3 avgPostition = new Vector3();
+            int count = 0;
             foreach (UnitSelection sel in allSelections)
             {
                 if (sel != null)
                 {
                     avgPostition += sel.transform.position;
+                    count++;
                 }
             }
-            // Divides by the full count, null entries included, so a null entry pulls the average
-            // toward the origin.
-            avgPostition /= allSelections.Count;
+            // Selections whose unit died are gone but still listed; only live ones count.
+            avgPostition /= count;
             for (int i = allSelections.Count - 1; i >= 0; i--)
             {
                 if (allSelections[i] != null)
@@ -391,14 +401,17 @@ public class UnitSelector
     private static void CalculateRelGroupPos()
     {
         Vector3 avgPos = Vector3.zero;
+        int count = 0;
         for (int i = allSelections.Count - 1; i >= 0; i--)
         {
             if (allSelections[i] != null)
             {
-                // Divides each term by the count so the sum is the average.
-                avgPos += allSelections[i].transform.position / allSelections.Count;
+                avgPos += allSelections[i].transform.position;
+                count++;
             }
         }
+        // Only live selections count, as in SetDestination.
+        avgPos /= count;
         for (int i = allSelections.Count - 1; i >= 0; i--)
         {
             Vector3 pos = allSelections[i].selected.transform.position - avgPos;
@@ -431,6 +444,18 @@ public class UnitSelector
                 return;
             }
         }
+    }
+
+    private static bool IsCloseTo(MobileUnit unit, IList<MobileUnit> units)
+    {
+        foreach (MobileUnit other in units)
+        {
+            if (Vector3.Distance(other.transform.position, unit.transform.position) < GROUP_DISTANCE)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     private static bool IsCloseToSelected(MobileUnit unit)

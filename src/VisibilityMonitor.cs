@@ -190,7 +190,7 @@ public class VisibilityMonitor : MonoBehaviour, EventObserver
                 Vector3 pos2 = mobile.transform.position;
 
                 // Friendly mobile units inside cloak range are darkened to 60% of the player
-                // colour; those outside go back to full colour.
+                // colour; those outside every cloaker's range go back to full colour.
                 if (isDistanceLess(pos1, pos2, cloaker.cloakDistance())) {
                     cloaked[p].Add(mobile);
                     Color meshcolor = players[p].color;
@@ -200,7 +200,7 @@ public class VisibilityMonitor : MonoBehaviour, EventObserver
 
                     mobile.GetComponent<Renderer>().material.color = meshcolor;
                 }
-                else {
+                else if (!cloaked[p].Contains(mobile)) {
                     mobile.GetComponent<Renderer>().material.color = players[p].color;
                 }
             }

@@ -63,6 +63,12 @@ public class SelectionTests
 		click(strong[0]);
 		Assert.Equal(4, selected().Length);
 		Assert.DoesNotContain(selected(), u => !(u is AttackerStrong));
+
+		// Alt and a double click drop that type near the unit only.
+		TestGame.command("run 1");
+		click(strong[0], "alt");
+		click(strong[0], "alt");
+		Assert.Equal(new[] { strong[3], strong[2] }, selected().OrderBy(u => u.transform.position.x));
 	}
 
 	[Fact]
@@ -87,5 +93,13 @@ public class SelectionTests
 		TestGame.command("run 10");
 		Assert.InRange((strong[0].transform.position - new Vector3(-1, 5, 0)).magnitude, 0, 0.2f);
 		Assert.InRange((strong[1].transform.position - new Vector3(1, 3, 0)).magnitude, 0, 0.2f);
+
+		// A group member that died no longer counts toward the group's middle.
+		click(strong[2], "shift");
+		strong[2].damage(1000);
+		TestGame.command("run 0.5");
+		UnitSelector.SetDestination(new Vector3(0, 0, 0));
+		TestGame.command("run 10");
+		Assert.InRange((strong[0].transform.position - new Vector3(-1, 1, 0)).magnitude, 0, 0.2f);
 	}
 }

@@ -60,4 +60,15 @@ public class SightTests
 		TestGame.command("run 0.2");
 		Assert.True(enemy.isVisible());
 	}
+
+	[Fact]
+	public void aFriendBesideOneCloakerStaysDarkenedWhenAnotherIsFarAway()
+	{
+		Battle.start("Bonus1");
+		Battle.unit<Cloaker>(Battle.me, 0).transform.position = new Vector3(0, 3, 0);
+		MobileUnit friend = Battle.unit<AttackerFast>(Battle.me);
+		friend.transform.position = new Vector3(0.5f, 3, 0);
+		TestGame.command("run 0.2");
+		Assert.Equal(0.6f, friend.GetComponent<Renderer>().material.color.g, 3);
+	}
 }
