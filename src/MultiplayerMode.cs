@@ -75,7 +75,8 @@ public class MultiplayerMode : MonoBehaviour
 			playerObj = PhotonNetwork.Instantiate ("HumanPlayer", new Vector3 (-1f, -1f, -1f), Quaternion.identity, 0);
 			playerObj.name = "Player 1";
 			GameObject.Find ("Mouse control").GetComponent<MouseController> ().controllingPlayer = playerObj.GetComponent<Player>();
-			int baseId = 0, playerId = 0;
+			int baseId = baseObj.GetComponent<PhotonView> ().viewID;
+			int playerId = playerObj.GetComponent<PhotonView> ().viewID;
 			// The master sends 1 and the other client sends 2; this number sets each side's object
 			// names and colour.
 			int master = PhotonNetwork.isMasterClient? 1 : 2;
@@ -87,7 +88,8 @@ public class MultiplayerMode : MonoBehaviour
 			playerObj = PhotonNetwork.Instantiate ("HumanPlayer", new Vector3 (-2f, -1f, -1f), Quaternion.identity, 0);
 			playerObj.name = "Player 2";
 			GameObject.Find ("Mouse control").GetComponent<MouseController> ().controllingPlayer = playerObj.GetComponent<Player>();
-			int baseId = 0, playerId = 0;
+			int baseId = baseObj.GetComponent<PhotonView> ().viewID;
+			int playerId = playerObj.GetComponent<PhotonView> ().viewID;
 			int master = PhotonNetwork.isMasterClient? 1 : 2;
 			PhotonNetwork.RPC(pw, "SetUpBaseAndPlayerParameters", PhotonTargets.AllBuffered, master, baseId, playerId);
 		}
@@ -96,13 +98,15 @@ public class MultiplayerMode : MonoBehaviour
 	[RPC]
 	void SetUpBaseAndPlayerParameters (int playerInt, int baseViewId, int playerViewId) {
 		Debug.Log ("Setting up bases " + playerInt); 
-		// A missing view is only logged; the lookups below then dereference it without a check.
+		// A missing view is logged and nothing is set up.
 		PhotonView playerView = GetPhotonViewWithId (playerViewId);
 		PhotonView baseView = GetPhotonViewWithId (baseViewId);
 		if (!playerView)
 			Debug.Log ("Player never properly gotten in " + playerInt);
 		if (!baseView)
 			Debug.Log ("Base never properly gotten in " + playerInt);
+		if (!playerView || !baseView)
+			return;
 		Player player = playerView.gameObject.GetComponent<Player> ();
 		Production baseProd = baseView.gameObject.GetComponent<Production> ();
 		player.gameObject.name = "Player " + playerInt;
