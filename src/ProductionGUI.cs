@@ -112,7 +112,7 @@ public class ProductionGUI : MonoBehaviour, EventObserver {
 		// placed from this position.
 		this.upgradeButtonPosition = this.width;
 		
-		this.playerColor = this.getProduction().player.color;
+		this.playerColor = (this.getProduction() != null ? this.getProduction().player : GetComponent<Player>()).color;
         this.upgradeColor = Color.white;
 
 		controller = new ProductionGUIController (this);
@@ -333,7 +333,7 @@ public class ProductionGUI : MonoBehaviour, EventObserver {
 	
 	/// <summary>
 	/// Returns null when the queue is not a Production, and the callers then skip the parts that
-	/// need it.
+	/// need it or take this object's Player.
 	/// </summary>
 	private Production getProduction() {
 		if (queue is Production) {

@@ -93,8 +93,8 @@ public class ProductionGUIController {
 
 	internal void switchButtonClicked(int unitType) {
 		SoundManager.InitSound (TrackName.unitSwapButtonSound, TrackType.effects);
-		// The cast assumes the queue is a Production; any other queue gives a null player.
-		Player player = (queue as Production).player;
+		// A queue that is not a Production switches to units of the panel's own player.
+		Player player = queue is Production ? (queue as Production).player : gui.GetComponent<Player>();
 		VirtualUnit virtualUnit = new VirtualUnit((UnitType) unitType, player);
 		queue.switchUnit(virtualUnit, this.unitSelected);
 		gui.switchPanelEnabled = false;
