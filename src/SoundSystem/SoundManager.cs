@@ -71,6 +71,7 @@ namespace SoundSystem
                 // Removes only this component, not its GameObject, so a second copy's object stays
                 // in the scene.
                 Destroy(this);
+                return;
             }
             // Placed at the main camera so sounds are heard from the listener's position; this
             // throws if no camera is tagged MainCamera.
