@@ -124,13 +124,12 @@ namespace UnityEngine
 					send(b, "OnGUI");
 					b.guiDepth = GUI.depth;
 				}
+			GUI.current = null;
 
 			endOfFrame = true;
 			foreach (Coroutine c in coroutines.ToArray())
-				if (!c.done && c.wait is WaitForEndOfFrame && frameCount >= c.readyFrame) {
-					GUI.begin(c.owner);
+				if (!c.done && c.wait is WaitForEndOfFrame && frameCount >= c.readyFrame)
 					step(c);
-				}
 			endOfFrame = false;
 			destroyPending();
 			if (pendingLoad != null) {

@@ -111,8 +111,10 @@ namespace UnityEngine
 			depth = b.guiDepth;
 		}
 
+		// As in Unity, GUI functions work only inside OnGUI.
 		static void draw(string kind, Rect rect, string text)
 		{
+			if (current == null) throw new ArgumentException("You can only call GUI functions from inside OnGUI.");
 			frameDraws.Add(new Drawn { kind = kind, rect = rect, text = text, color = color });
 		}
 
