@@ -21,6 +21,7 @@ public class LoadingScreen : MonoBehaviour {
     }
 
     private AsyncOperation async;
+    private Rect loaderRect;
 	public Texture backgroundImage, loaderImage;
 	public float pulseTime = 1f;
 	public float pulsePct = 10f;
@@ -38,8 +39,20 @@ public class LoadingScreen : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Run as a coroutine from a GUI pass, as GUI calls are made from inside the loop; each pass
-	/// draws one frame, then waits for the end of frame.
+	/// Draws the background and the loader while a level loads.
+	/// </summary>
+	void OnGUI ()
+	{
+		if (async == null || async.isDone)
+			return;
+		GUI.depth = 0;
+		GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), backgroundImage, ScaleMode.ScaleAndCrop);
+		GUI.DrawTexture(loaderRect, loaderImage, ScaleMode.ScaleAndCrop, true);
+	}
+
+	/// <summary>
+	/// Starts loading the scene and pulses the loader that OnGUI draws; each pass sizes it for one
+	/// frame, then waits for the end of frame.
 	/// </summary>
 	public IEnumerator LoadingScreenLevelStart (string sceneName)
 	{
@@ -49,7 +62,6 @@ public class LoadingScreen : MonoBehaviour {
 		bool increase = true;
 		while (!async.isDone)
 		{
-			GUI.depth = 0;
 			if (it >= pulsePct)
 			{
 				increase = false;
@@ -71,12 +83,8 @@ public class LoadingScreen : MonoBehaviour {
 
 			Vector2 pixel1Pct = new Vector2 (Screen.width / 100, Screen.height / 100);
 			Vector2 loaderRectSize = new Vector2(pixel1Pct.x*loaderImgBasePct + it*pixel1Pct.x, pixel1Pct.y*loaderImgBasePct+it*pixel1Pct.y);
-			
-            Rect bgRect = new Rect(0, 0, Screen.width, Screen.height);
-			GUI.DrawTexture(bgRect, backgroundImage, ScaleMode.ScaleAndCrop);
 
-			Rect loaderRect = new Rect(Screen.width/2-loaderRectSize.x/2, Screen.height/2-loaderRectSize.y/2, loaderRectSize.x, loaderRectSize.y);
-			GUI.DrawTexture(loaderRect, loaderImage, ScaleMode.ScaleAndCrop, true);
+			loaderRect = new Rect(Screen.width/2-loaderRectSize.x/2, Screen.height/2-loaderRectSize.y/2, loaderRectSize.x, loaderRectSize.y);
 
 			yield return new WaitForEndOfFrame();
 		}

@@ -1,9 +1,11 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The credits screen and the modern menu: Start begins its level, Instructions and Credits open
-/// their screens, and each screen returns to the menu that opened it.
+/// The credits screen and the modern menu: Start begins its level through the loading screen,
+/// Instructions and Credits open their screens, and each screen returns to the menu that opened it.
 /// </summary>
 public class MenuScreenTests
 {
@@ -35,8 +37,17 @@ public class MenuScreenTests
 		TestGame.command("click 800 500");
 		Assert.Null(TestGame.drawn("creditsTexture"));
 
-		TestGame.click("Start");
-		TestGame.command("run 3");
+		// The loading screen draws in a GUI pass of its own, and no error is raised while loading.
+		TextWriter console = Console.Error;
+		StringWriter errors = new StringWriter();
+		Console.SetError(errors);
+		try {
+			TestGame.click("Start");
+			TestGame.command("run 3");
+		} finally {
+			Console.SetError(console);
+		}
+		Assert.Equal("", errors.ToString());
 		Assert.Equal("ModernLevel", Application.loadedLevelName);
 		Assert.NotNull(TestGame.find<BottomBarGUI>());
 		Assert.NotNull(TestGame.drawn("startButtonStyle"));
