@@ -70,8 +70,8 @@ public class LevelSelectionScreen : MonoBehaviour
     private void DisplayOneCampaign(Campaign campaign, int index)
     {
         int xStart = (int) (pctSpacingLeftTop.x * Screen.width / 100);
-        // The tab row's top uses the bottom-margin percentage of screen width, not height.
-        int yStart = (int) (pctMarginLeftTopRightDown.w * Screen.width / 100);
+        // The tab row's top is the bottom-margin percentage of screen height.
+        int yStart = (int) (pctMarginLeftTopRightDown.w * Screen.height / 100);
         int width = (campaignTabWidthPct * Screen.width / 100);
         int height = (campaignTabHeightPct * Screen.height / 100);
         xStart += width * index;

@@ -189,8 +189,8 @@ namespace Play
 			selection.mainMenu = mainMenu;
 			selection.defaultCampaign = tutorial;
 			selection.extraCampaigns = new Campaign[] { bonus };
-			// The tabs' row sits below the token panel and above the levels.
-			selection.pctMarginLeftTopRightDown = new Vector4(5, 25, 5, 8);
+			// The tabs' row sits right below the token panel (10% of the height) and above the levels.
+			selection.pctMarginLeftTopRightDown = new Vector4(5, 25, 5, 10);
 			selection.backBtnImg = tex("backBtnImg");
 			selection.backgroundImage = tex("levelSelectionBackgroundImage");
 			selection.unvisitedLevelImage = tex("unvisitedLevelImage");
