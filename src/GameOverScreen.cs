@@ -79,17 +79,17 @@ public class GameOverScreen : MonoBehaviour
         // The continue button sits as far in from the right edge as the banner is from the top.
         continueButtonRect = new Rect(Screen.width - wonLostTopMargin - buttonRadius, wonLostTopMargin, buttonRadius, buttonRadius);
         backBtnRect = new Rect (Screen.height/20, Screen.height/20, buttonRadius, buttonRadius);
-        backLabelRect = new Rect (backBtnRect.x, backBtnRect.y + buttonRadius, buttonTopMargin, buttonRadius);
-        continueLabelRect = new Rect (continueButtonRect.x, continueButtonRect.y + buttonRadius, buttonTopMargin, buttonRadius);
+        backLabelRect = new Rect (backBtnRect.x, backBtnRect.y + buttonRadius, buttonRadius, buttonTopMargin);
+        continueLabelRect = new Rect (continueButtonRect.x, continueButtonRect.y + buttonRadius, buttonRadius, buttonTopMargin);
         textLabelStyle.fontSize = (buttonTopMargin * 9)/10;
 
         //Time played, units lost, units destroyed
-        timePlayedRect = new Rect(boxRect.x+spacing, boxRect.y+spacing, buttonTopMargin, boxRect.width-(spacing*2));
-        unitsLostRect = new Rect(boxRect.x+spacing, timePlayedRect.y+buttonTopMargin, buttonTopMargin, boxRect.width/2-spacing);
-        unitsDestroyedRect = new Rect(boxRect.x+boxRect.width/2, unitsLostRect.y, buttonTopMargin, boxRect.width/2-spacing);
+        timePlayedRect = new Rect(boxRect.x+spacing, boxRect.y+spacing, boxRect.width-(spacing*2), buttonTopMargin);
+        unitsLostRect = new Rect(boxRect.x+spacing, timePlayedRect.y+buttonTopMargin, boxRect.width/2-spacing, buttonTopMargin);
+        unitsDestroyedRect = new Rect(boxRect.x+boxRect.width/2, unitsLostRect.y, boxRect.width/2-spacing, buttonTopMargin);
 
         //Territory control
-        controlTextRect = new Rect (boxRect.x+spacing, unitsDestroyedRect.y+buttonTopMargin, buttonTopMargin, boxRect.width/2);
+        controlTextRect = new Rect (boxRect.x+spacing, unitsDestroyedRect.y+buttonTopMargin, boxRect.width/2, buttonTopMargin);
         int controlGraphTop = (int) (controlTextRect.y + buttonTopMargin);
         controlGraphRect = new Rect(boxRect.x+spacing, controlGraphTop, boxRect.width-2*spacing,
                                     boxRect.y+boxRect.height - controlGraphTop - spacing - spacing);
