@@ -55,9 +55,9 @@ public class Tutorial : MonoBehaviour, EventObserver {
 			// The delay runs out before the duration starts counting down, so the two phases never
 			// overlap.
 			if (delaySeconds > 0) {
-				delaySeconds -= Time.deltaTime;
+				delaySeconds -= deltaTime();
 			} else if (durationSeconds > 0) {
-				durationSeconds -= Time.deltaTime;
+				durationSeconds -= deltaTime();
 			}
 		}
 	}
