@@ -128,7 +128,8 @@ public class MainMenu : MonoBehaviour {
 		PlayerPrefs.SetInt ("HasPlayed", 1);
 		SetSinglePlayerMode();
 		Campaign continueCampaign = Campaign.getCurrent();
-		if (continueCampaign == null)
+		// With no current campaign, or a finished one, the default campaign goes on.
+		if (continueCampaign == null || continueCampaign.isFinished())
 			continueCampaign = defaultCampaign;
 		// A finished default campaign has nothing left to play, so the end-of-tutorial screen is
 		// shown instead.
