@@ -167,12 +167,16 @@ namespace Map {
 			Vector3 awayFromPolygon = vertices [0];
 
 			// Keeps the first corner first and orders the rest by clockwise angle from it, so the
-			// fan triangles go in one order.
+			// fan triangles go in one order. The sort moves the array's elements, so the first
+			// corner is compared by its value, not by its slot.
 			System.Array.Sort (vertices, delegate(Vector3 x, Vector3 y) {
-				if (x == vertices [0]) {
+				if (x == y) {
+					return 0;
+				}
+				if (x == awayFromPolygon) {
 					return -1;
 				}
-				if (y == vertices [0]) {
+				if (y == awayFromPolygon) {
 					return 1;
 				}
 				
@@ -184,9 +188,10 @@ namespace Map {
 				if (xAngle < yAngle) {
 					return -1;
 				}
-				else {
+				else if (xAngle > yAngle) {
 					return 1;
 				}
+				return 0;
 			});
 			
 			return vertices;
