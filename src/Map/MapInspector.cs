@@ -50,9 +50,7 @@ namespace Map {
 		public static bool hasDirectLine(Vector3 from, Vector3 to, List<Area> dangerousAreas) {
 			
 			foreach(Area area in dangerousAreas) {
-				// Uses the unnormalised cross product, so the result is the distance times the
-				// segment length and treats the line as endless; e.g. a segment 2 long with the
-				// point 1 away gives 2.
+				// An area lies in the way when it is within its radius of the segment between the points.
 				if(DistanceToLine(to, from, area.Position) <= AREA_RADIUS) {
 					return false;
 				}
@@ -86,7 +84,10 @@ namespace Map {
 		}
 		
 		public static float DistanceToLine(Vector3 lineTo, Vector3 lineFrom, Vector3 point) {
-			return Vector3.Cross((lineTo-lineFrom),(point - lineFrom)).magnitude;
+			// The nearest point of the segment: the point's projection on it, kept between its ends.
+			Vector3 direction = (lineTo-lineFrom).normalized;
+			float along = System.Math.Clamp(Vector3.Dot(point - lineFrom, direction), 0, (lineTo-lineFrom).magnitude);
+			return (point - (lineFrom + direction*along)).magnitude;
 		}
 
 
