@@ -452,6 +452,14 @@ internal class SteeringExpert : AbstractUnitControlExpert
         {
             return unitToPolygon[unit];
         }
+        // A unit that died or took another goal no longer holds its polygon.
+        foreach (Unit capturer in new List<Unit>(unitToPolygon.Keys))
+        {
+            if (!capturer.isAlive() || getGoal(capturer as MobileUnit) != AI.Goal.Capture)
+            {
+                unitToPolygon.Remove(capturer);
+            }
+        }
         Polygon[] allPolygons = blackboard.read(Blackboard.Field.Polygons) as Polygon[];
         float dist = 999;
         double newDist = 0;
@@ -459,8 +467,8 @@ internal class SteeringExpert : AbstractUnitControlExpert
         foreach (Polygon p in allPolygons)
         {
             newDist = (p.transform.position - unit.transform.position).magnitude;
-            // Polygons already assigned to a unit are skipped, so two capturers do not pick the
-            // same polygon. Only polygons within 999 are considered.
+            // Polygons already assigned to a capturing unit are skipped, so two capturers do not
+            // pick the same polygon. Only polygons within 999 are considered.
             if (newDist < dist && !unitToPolygon.ContainsValue(p) && p.getControllingPlayer() != me)
             {
                 targetPolygon = p;

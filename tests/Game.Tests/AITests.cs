@@ -127,6 +127,35 @@ public class AITests
 		Assert.All(mobileUnits(player("AI")), u => Assert.True(priorities[u]));
 	}
 
+	[Fact]
+	public void aPolygonHeldForACapturerThatDiedGoesToTheNext()
+	{
+		// Every polygon but the one below the AI's base is the AI's, so the first capturer holds the
+		// only target; it is killed, and another is sent there.
+		TestGame.level("Modern");
+		TestGame.play();
+		Player ai = player("AI");
+		Map.Polygon[] polygons = blackboard().read(Blackboard.Field.Polygons) as Map.Polygon[];
+		Map.Polygon target = polygons.Single(p => p.id == 3);
+		MobileUnit capturer = null, next = null;
+		for (int i = 0; i < 60 && next == null; i++) {
+			foreach (Map.Polygon p in polygons)
+				if (p != target && p.getControllingPlayer() != ai)
+					p.setControllingPlayer(ai);
+			TestGame.command("run 1");
+			List<MobileUnit> units = mobileUnits(ai);
+			MobileUnit sent = units.FirstOrDefault(u => u != capturer && u.movePath.Count > 0
+				&& ((Vector2)(u.movePath.Last().transform.position - target.transform.position)).magnitude < 0.01f);
+			if (capturer != null)
+				next = sent;
+			else if (sent != null && units.Count > 1) {
+				capturer = sent;
+				capturer.damage(100);
+			}
+		}
+		Assert.NotNull(next);
+	}
+
 	// Takes one of the player's produced units onto the other base and plays until the menu.
 	static void captureTheBaseOf(string loser, string winner)
 	{
