@@ -305,8 +305,8 @@ internal class SteeringExpert : AbstractUnitControlExpert
         List<Area> unknownAreas = blackboard.read(Blackboard.Field.UnexploredAreas) as List<Area>;
         Area furthestArea = null;
         // An area is picked by the larger of its distances to the explorer and to its destination,
-        // measured by the nearer of the two. If the list is empty or all distances are 0,
-        // furthestArea stays null and the dereference below throws.
+        // measured by the nearer of the two. If the list is empty or all distances are 0, no area
+        // is picked and the unit keeps its current order.
         double furthestDistance = 0;
         for (int i = 0; i < unknownAreas.Count; ++i)
         {
@@ -320,6 +320,7 @@ internal class SteeringExpert : AbstractUnitControlExpert
                 furthestDistance = distance;
             }
         }
+        if (furthestArea == null) return;
         unit.setDestination(furthestArea.Position);
         explorer = unit;
         explorerDestination = furthestArea.Position;
