@@ -115,6 +115,7 @@ namespace Map
           GameObject polygonPrefab = PhotonNetwork.Instantiate("Polygon", new Vector3(0, 0, 0), Quaternion.identity, 0);
           polygonPrefab.name = "Polygon";
           polygon = polygonPrefab.GetComponent<Polygon>();
+          polygon.id = id;
 
           Debug.LogWarning("Could not find polygon with id " + id);
         }
