@@ -11,14 +11,11 @@ public class AIDebug : MonoBehaviour {
 		if (!CheatMode.isDebugging() || blackboard == null)
 			return;
 
-		// copy blackboard entries if not already done
-		if (unitGoals == null) {
-			// The reference is cached, not copied. Later goal changes still show, but a new
-			// dictionary written to Goals would not.
-			unitGoals = blackboard.read(Blackboard.Field.Goals) as Dictionary<Unit, AI.Goal>;
-			if (unitGoals == null)
-				return;
-		}
+		// read the goals each frame, as the controller hands over a new blackboard when it
+		// starts again
+		unitGoals = blackboard.read(Blackboard.Field.Goals) as Dictionary<Unit, AI.Goal>;
+		if (unitGoals == null)
+			return;
 
 		// draw debug info for goals
 		foreach(KeyValuePair<Unit,AI.Goal> goal in unitGoals) {
