@@ -223,7 +223,9 @@ public abstract class MobileUnit : Unit
         if (visible && typeDetected) {
             gameObject.GetComponent<Renderer>().material = icon;
         }
-        if (visible && !typeDetected) {
+        // A unit shown before its Start ran has no unknown-unit material yet and keeps its own
+        // until the next showing.
+        if (visible && !typeDetected && iconForUnkownUnit != null) {
             gameObject.GetComponent<Renderer>().material = iconForUnkownUnit;
         }
     }

@@ -45,6 +45,13 @@ namespace Game {
 			EventDispatcher.listenForEvent(triggerWon, this);
 		}
 
+		// A match left before it was won leaves no listener behind.
+		void OnDestroy() {
+			EventDispatcher.remove(triggerStart, this);
+			EventDispatcher.remove(triggerLoaded, this);
+			EventDispatcher.remove(triggerWon, this);
+		}
+
 		public void onEvent (Game.Events eventType)
 		{
 

@@ -39,15 +39,4 @@ public class PlayTests
 		Assert.Contains("Player base (-8.2, -1.3, 0) at 101.54,461.54 material base colour 0,1,0 shown", objects);
 		Assert.Contains("AI base (8.2, 6.3, 0) at 858.46,110.77 material base colour 1,0,0 shown", objects);
 	}
-
-	[Fact]
-	public void objectsListsAUnitShownBeforeItsStartRanWithoutAMaterial()
-	{
-		TestGame.level("Level1");
-		// As VisibilityMonitor may show a unit spawned in the same frame: its Start has not yet
-		// given it the unknown-unit material.
-		GameObject unit = (GameObject)Object.Instantiate(Resources.Load("AttackerFast"), new Vector3(1, 1, 0), Quaternion.identity);
-		unit.GetComponent<MobileUnit>().setVisible(true, false);
-		Assert.Contains("AttackerFast(Clone) (1, 1, 0) at 526.15,355.38 no material shown", TestGame.command("objects"));
-	}
 }

@@ -62,6 +62,17 @@ public class SightTests
 	}
 
 	[Fact]
+	public void aUnitShownBeforeItsStartRanKeepsAMaterial()
+	{
+		TestGame.level("Level1");
+		// As VisibilityMonitor may show a unit spawned in the same frame; a unit left without a
+		// material stopped the cloak pass, and with it all sight, until it died.
+		GameObject unit = (GameObject)Object.Instantiate(Resources.Load("AttackerFast"), new Vector3(1, 1, 0), Quaternion.identity);
+		unit.GetComponent<MobileUnit>().setVisible(true, false);
+		Assert.Contains("AttackerFast(Clone) (1, 1, 0) at 526.15,355.38 material AttackerFast", TestGame.command("objects"));
+	}
+
+	[Fact]
 	public void aFriendBesideOneCloakerStaysDarkenedWhenAnotherIsFarAway()
 	{
 		Battle.start("Bonus1");
