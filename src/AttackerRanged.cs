@@ -182,11 +182,10 @@ public class AttackerRanged : AttackerUnit {
         Vector3 moveTarget = movePath[1].transform.position;
         Vector3 enemyPosition = target.transform.position;
         bool distanceOK = (moveTarget - enemyPosition).magnitude >= MIN_RANGE;
-        // A dot product of 0 or less means the destination lies away from the enemy, so the name
-        // is the opposite of what the value means.
-        bool tooClose = Vector3.Dot(moveTarget - transform.position,
+        // A dot product of 0 or less means the destination lies away from the enemy.
+        bool awayFromEnemy = Vector3.Dot(moveTarget - transform.position,
             enemyPosition - transform.position) <= 0;
-        return distanceOK && tooClose;
+        return distanceOK && awayFromEnemy;
     }
 
     /// <summary>

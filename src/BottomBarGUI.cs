@@ -67,14 +67,14 @@ public class BottomBarGUI : MonoBehaviour {
 		GUI.DrawTexture(settingsRect, background);
 
 		// Replay button
-		Rect mainMenuRect = new Rect (settingsRect.x,
+		Rect replayRect = new Rect (settingsRect.x,
 		                              settingsRect.y + gameTimeSliderHeight + paddingPixels,
 		                              settingsButtonSize,
 		                              settingsButtonSize);
 	
 		// Toggles the replay panel and pauses the game while the panel is open. The menu button
 		// stays hidden in this mode.
-		if (GUI.Button(mainMenuRect, string.Empty, replayButtonStyle)) {
+		if (GUI.Button(replayRect, string.Empty, replayButtonStyle)) {
 			if (replayPanel.isShowing) {
 				replayPanel.isShowing = false;
 				GameTime.pause (false);

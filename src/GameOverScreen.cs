@@ -74,23 +74,23 @@ public class GameOverScreen : MonoBehaviour
         boxRect = new Rect(boxLeftMargin, boxTopMargin, boxWidth, boxHeight);
 
         //Buttons and labels
-        int buttonTopMargin = (labelHeightPct * Screen.height) / 100;
-        int buttonRadius = (buttonHeightPct * Screen.width) / 100;
+        int labelHeight = (labelHeightPct * Screen.height) / 100;
+        int buttonSize = (buttonHeightPct * Screen.width) / 100;
         // The continue button sits as far in from the right edge as the banner is from the top.
-        continueButtonRect = new Rect(Screen.width - wonLostTopMargin - buttonRadius, wonLostTopMargin, buttonRadius, buttonRadius);
-        backBtnRect = new Rect (Screen.height/20, Screen.height/20, buttonRadius, buttonRadius);
-        backLabelRect = new Rect (backBtnRect.x, backBtnRect.y + buttonRadius, buttonRadius, buttonTopMargin);
-        continueLabelRect = new Rect (continueButtonRect.x, continueButtonRect.y + buttonRadius, buttonRadius, buttonTopMargin);
-        textLabelStyle.fontSize = (buttonTopMargin * 9)/10;
+        continueButtonRect = new Rect(Screen.width - wonLostTopMargin - buttonSize, wonLostTopMargin, buttonSize, buttonSize);
+        backBtnRect = new Rect (Screen.height/20, Screen.height/20, buttonSize, buttonSize);
+        backLabelRect = new Rect (backBtnRect.x, backBtnRect.y + buttonSize, buttonSize, labelHeight);
+        continueLabelRect = new Rect (continueButtonRect.x, continueButtonRect.y + buttonSize, buttonSize, labelHeight);
+        textLabelStyle.fontSize = (labelHeight * 9)/10;
 
         //Time played, units lost, units destroyed
-        timePlayedRect = new Rect(boxRect.x+spacing, boxRect.y+spacing, boxRect.width-(spacing*2), buttonTopMargin);
-        unitsLostRect = new Rect(boxRect.x+spacing, timePlayedRect.y+buttonTopMargin, boxRect.width/2-spacing, buttonTopMargin);
-        unitsDestroyedRect = new Rect(boxRect.x+boxRect.width/2, unitsLostRect.y, boxRect.width/2-spacing, buttonTopMargin);
+        timePlayedRect = new Rect(boxRect.x+spacing, boxRect.y+spacing, boxRect.width-(spacing*2), labelHeight);
+        unitsLostRect = new Rect(boxRect.x+spacing, timePlayedRect.y+labelHeight, boxRect.width/2-spacing, labelHeight);
+        unitsDestroyedRect = new Rect(boxRect.x+boxRect.width/2, unitsLostRect.y, boxRect.width/2-spacing, labelHeight);
 
         //Territory control
-        controlTextRect = new Rect (boxRect.x+spacing, unitsDestroyedRect.y+buttonTopMargin, boxRect.width/2, buttonTopMargin);
-        int controlGraphTop = (int) (controlTextRect.y + buttonTopMargin);
+        controlTextRect = new Rect (boxRect.x+spacing, unitsDestroyedRect.y+labelHeight, boxRect.width/2, labelHeight);
+        int controlGraphTop = (int) (controlTextRect.y + labelHeight);
         controlGraphRect = new Rect(boxRect.x+spacing, controlGraphTop, boxRect.width-2*spacing,
                                     boxRect.y+boxRect.height - controlGraphTop - spacing - spacing);
 

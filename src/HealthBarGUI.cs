@@ -73,7 +73,7 @@ public class HealthBarGUI : MonoBehaviour, EventObserver {
 		// GUI y runs downward from the top while screen y runs upward, so it is flipped and then
 		// moved down by yOffset.
 		y = Screen.height - (int)screenPos.y + y;
-        Rect sliderRect = new Rect(x, y, width, height);
-        GUI.DrawTexture(sliderRect, healthBarGraphics);
+        Rect healthBarRect = new Rect(x, y, width, height);
+        GUI.DrawTexture(healthBarRect, healthBarGraphics);
 	}
 }

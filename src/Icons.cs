@@ -35,9 +35,9 @@ public class Icons : MonoBehaviour
         return singleton.highlightDefault;
     }
 
-    public static Texture getHighlight (string getter)
+    public static Texture getHighlight (string buttonName)
     {
-        if (getter == "upgradeButton")
+        if (buttonName == "upgradeButton")
             return singleton.upgradeButtonHighlight;
         return singleton.highlightDefault;
     }

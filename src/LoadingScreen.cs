@@ -58,31 +58,31 @@ public class LoadingScreen : MonoBehaviour {
 	{
 		async = Application.LoadLevelAsync (sceneName);
 		float time = Time.time;
-		float it = 0;
+		float pulse = 0;
 		bool increase = true;
 		while (!async.isDone)
 		{
-			if (it >= pulsePct)
+			if (pulse >= pulsePct)
 			{
 				increase = false;
 				// Setting time just before now makes the next step's progress a little above zero,
 				// so it leaves the end it just reached.
 				time = Time.time-0.0001f;
 			}
-			else if (it <= 0)
+			else if (pulse <= 0)
 			{
 				increase = true;
 				time = Time.time-0.0001f;
 			}
-			// Lerp clamps go to 0-1, so one grow or shrink takes pulseTime seconds; with pulsePct
+			// Lerp clamps progress to 0-1, so one grow or shrink takes pulseTime seconds; with pulsePct
 			// 10 the loader swings from 10% to 20% of the screen.
-			float go = (Time.time-time)/pulseTime;
+			float progress = (Time.time-time)/pulseTime;
 			if (increase)
-				it = Vector2.Lerp(new Vector2(0,0), new Vector2(pulsePct,0), go).x;
-			else it = Vector2.Lerp(new Vector2(pulsePct,0), new Vector2(0,0), go).x;
+				pulse = Vector2.Lerp(new Vector2(0,0), new Vector2(pulsePct,0), progress).x;
+			else pulse = Vector2.Lerp(new Vector2(pulsePct,0), new Vector2(0,0), progress).x;
 
 			Vector2 pixel1Pct = new Vector2 (Screen.width / 100, Screen.height / 100);
-			Vector2 loaderRectSize = new Vector2(pixel1Pct.x*loaderImgBasePct + it*pixel1Pct.x, pixel1Pct.y*loaderImgBasePct+it*pixel1Pct.y);
+			Vector2 loaderRectSize = new Vector2(pixel1Pct.x*loaderImgBasePct + pulse*pixel1Pct.x, pixel1Pct.y*loaderImgBasePct+pulse*pixel1Pct.y);
 
 			loaderRect = new Rect(Screen.width/2-loaderRectSize.x/2, Screen.height/2-loaderRectSize.y/2, loaderRectSize.x, loaderRectSize.y);
 

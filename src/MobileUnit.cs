@@ -18,7 +18,7 @@ public abstract class MobileUnit : Unit
     public MobileUnit touchingFriendly;
 
     private Material icon;
-    private Material iconForUnkownUnit;
+    private Material iconForUnknownUnit;
     private GameObject clickTexture;
 
     protected MobileUnit()
@@ -37,9 +37,9 @@ public abstract class MobileUnit : Unit
 
         // The unknown-unit material is a fresh copy per unit, so tinting it with the owner's
         // colour touches no other unit.
-        iconForUnkownUnit = VisibilityMonitor.getIconForUnknownUnit();
-        if (iconForUnkownUnit != null)
-            iconForUnkownUnit.color = getPlayer().color;
+        iconForUnknownUnit = VisibilityMonitor.getIconForUnknownUnit();
+        if (iconForUnknownUnit != null)
+            iconForUnknownUnit.color = getPlayer().color;
 
         if(!getPlayer().isLocalPlayer()) {
             Transform light = transform.Find("light");
@@ -81,9 +81,9 @@ public abstract class MobileUnit : Unit
             else {
                 if (movePath.Count == 0) {
                     // An empty path gets one bare object to act as the moving endpoint.
-                    GameObject tempClickTexture = new GameObject();
-                    tempClickTexture.name = "MovePath";
-                    movePath.Add(tempClickTexture);
+                    GameObject waypoint = new GameObject();
+                    waypoint.name = "MovePath";
+                    movePath.Add(waypoint);
                 }
 
                 movePath[movePath.Count - 1].transform.position = new Vector3(
@@ -225,8 +225,8 @@ public abstract class MobileUnit : Unit
         }
         // A unit shown before its Start ran has no unknown-unit material yet and keeps its own
         // until the next showing.
-        if (visible && !typeDetected && iconForUnkownUnit != null) {
-            gameObject.GetComponent<Renderer>().material = iconForUnkownUnit;
+        if (visible && !typeDetected && iconForUnknownUnit != null) {
+            gameObject.GetComponent<Renderer>().material = iconForUnknownUnit;
         }
     }
 

@@ -171,8 +171,8 @@ public class MouseController : MonoBehaviour, EventObserver
                     validTouches++;
                     secondTouch = touch;
 
-                    Ray ray0 = Camera.main.ScreenPointToRay((Vector3)secondTouch.Value.position);
-                    Physics.Raycast(ray0, out hit2, 10f);
+                    Ray secondRay = Camera.main.ScreenPointToRay((Vector3)secondTouch.Value.position);
+                    Physics.Raycast(secondRay, out hit2, 10f);
                     // Only the first two valid touches are used; any more are ignored.
                     break;
                 }
@@ -252,18 +252,18 @@ public class MouseController : MonoBehaviour, EventObserver
         if (Input.GetMouseButtonUp(0) && hasSelectedPosition)
         {
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-            RaycastHit hitt;
-            Physics.Raycast(ray, out hitt, 10f);
+            RaycastHit releaseHit;
+            Physics.Raycast(ray, out releaseHit, 10f);
 
-            Vector3 dest = hitt.point;
+            Vector3 dest = releaseHit.point;
             // A release whose ray hits nothing drops the pending destination.
-            if (hitt.transform != null)
+            if (releaseHit.transform != null)
             {
                 // Hits on map nodes or units are flattened to z = 0; other hits keep their z, and
                 // the selector ignores points with z > 0.
-                if (hitt.transform.GetComponent<Node>() != null || hitt.transform.GetComponent<MobileUnit>() != null)
+                if (releaseHit.transform.GetComponent<Node>() != null || releaseHit.transform.GetComponent<MobileUnit>() != null)
                 {
-                    dest = new Vector3(hitt.point.x, hitt.point.y, 0);
+                    dest = new Vector3(releaseHit.point.x, releaseHit.point.y, 0);
                 }
 
                 UnitSelector.ClearDragTrail();

@@ -79,8 +79,8 @@ public class MultiplayerMode : MonoBehaviour
 			int playerId = playerObj.GetComponent<PhotonView> ().viewID;
 			// The master sends 1 and the other client sends 2; this number sets each side's object
 			// names and colour.
-			int master = PhotonNetwork.isMasterClient? 1 : 2;
-			PhotonNetwork.RPC(pw, "SetUpBaseAndPlayerParameters", PhotonTargets.AllBuffered, master, baseId, playerId);
+			int playerNumber = PhotonNetwork.isMasterClient? 1 : 2;
+			PhotonNetwork.RPC(pw, "SetUpBaseAndPlayerParameters", PhotonTargets.AllBuffered, playerNumber, baseId, playerId);
 			checkForBases = true;
 		} else {
 			baseObj = PhotonNetwork.Instantiate ("Base", new Vector3 (-10, 3, 0), Quaternion.Euler (90, 0, 0), 0);
@@ -90,8 +90,8 @@ public class MultiplayerMode : MonoBehaviour
 			GameObject.Find ("Mouse control").GetComponent<MouseController> ().controllingPlayer = playerObj.GetComponent<Player>();
 			int baseId = baseObj.GetComponent<PhotonView> ().viewID;
 			int playerId = playerObj.GetComponent<PhotonView> ().viewID;
-			int master = PhotonNetwork.isMasterClient? 1 : 2;
-			PhotonNetwork.RPC(pw, "SetUpBaseAndPlayerParameters", PhotonTargets.AllBuffered, master, baseId, playerId);
+			int playerNumber = PhotonNetwork.isMasterClient? 1 : 2;
+			PhotonNetwork.RPC(pw, "SetUpBaseAndPlayerParameters", PhotonTargets.AllBuffered, playerNumber, baseId, playerId);
 		}
 	}
 

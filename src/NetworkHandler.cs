@@ -80,8 +80,8 @@ public class NetworkHandler : Photon.MonoBehaviour
 		// Only online rooms go through the lobby wait screen; offline play skips it.
 		if (PhotonNetwork.offlineMode == false) {
 			Debug.Log ("off not");
-			LoadScreen levels = (LoadScreen) gameObject.GetComponent(typeof(LoadScreen));
-			levels.begin();
+			LoadScreen loadScreen = (LoadScreen) gameObject.GetComponent(typeof(LoadScreen));
+			loadScreen.begin();
 		}
 		
 		AddChatMessage ("Spawning Player " + chatcounter + " is master? " + PhotonNetwork.isMasterClient + " Roominfo : " + PhotonNetwork.room.ToString());

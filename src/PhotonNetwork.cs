@@ -29,11 +29,11 @@ public class PhotonNetwork
     Application.LoadLevel(sceneName);
   }
 
-  public static GameObject Instantiate(string name, Vector3 position, Quaternion identity, int i)
+  public static GameObject Instantiate(string name, Vector3 position, Quaternion rotation, int group)
   {
     // Loads the prefab from Resources by name; a missing prefab makes Instantiate fail.
     GameObject prefab = (GameObject) Resources.Load(name, typeof(GameObject));
-    var go = UnityEngine.Object.Instantiate(prefab, position, identity) as GameObject;
+    var go = UnityEngine.Object.Instantiate(prefab, position, rotation) as GameObject;
     return go;
   }
 

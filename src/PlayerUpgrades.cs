@@ -36,9 +36,9 @@ public class PlayerUpgrades
                 }
         }
 
-        public void spendUpgrade (Unit unitType)
+        public void spendUpgrade (Unit unit)
         {
-                int type = (int)unitType.unitType ();
+                int type = (int)unit.unitType ();
                 spendUpgrade (type);
         }
 

@@ -345,8 +345,8 @@ public class Production : UnitQueue, EventObserver
             if (newUnit is MobileUnit)
             {
                 var commanders = numberOfCommanders();
-                double healthLoss = Commander.getSwitchSpawnHealth(commanders, player);
-                (newUnit as MobileUnit).addHealth(healthLoss);
+                double spawnHealth = Commander.getSwitchSpawnHealth(commanders, player);
+                (newUnit as MobileUnit).addHealth(spawnHealth);
             }
             (newUnit as Unit).spawn();
         }

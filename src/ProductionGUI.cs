@@ -270,7 +270,7 @@ public class ProductionGUI : MonoBehaviour, EventObserver {
 			}
 			
 			// The switch panel sits right above the bottom panel.
-			int panelHeight = (int) boxRect.y - this.switchHeight;
+			int panelY = (int) boxRect.y - this.switchHeight;
 			int panelWidth = numberOfAvailableUnits * (buttonPixelSize + paddingPixels) + paddingPixels;
 			// The panel is centred on the selected button and then held inside the screen.
 			int boxCenter = controller.unitSelected * (buttonPixelSize + paddingPixels) + buttonPixelSize / 2 + paddingPixels;
@@ -283,12 +283,12 @@ public class ProductionGUI : MonoBehaviour, EventObserver {
 			if (panelX > Screen.width - panelWidth)
 				panelX = Screen.width - panelWidth;
 
-			Rect rect = new Rect(panelX, panelHeight, panelWidth, switchHeight);
+			Rect rect = new Rect(panelX, panelY, panelWidth, switchHeight);
 			GUI.DrawTexture(rect, switchBoxTexture);
 
 			// draw big switch symbol
 			int iconSize = (int) (bigSwitchSymbolSize * switchHeight);
-			Rect symbolRect = new Rect(boxCenter - iconSize / 2, panelHeight + switchHeight / 2 - iconSize / 2, iconSize, iconSize);
+			Rect symbolRect = new Rect(boxCenter - iconSize / 2, panelY + switchHeight / 2 - iconSize / 2, iconSize, iconSize);
 			GUI.DrawTexture(symbolRect, switchIconTexture);
 			
 
@@ -298,13 +298,13 @@ public class ProductionGUI : MonoBehaviour, EventObserver {
 			// above, so the panel width fits them.
 			for (int type = 0; type < UnitFactory.numberOfTypes(); type++) {
 				if (queue.isUnitTypeAvailable((UnitType) type)) {
-					Rect buttonRect = new Rect(buttonX, panelHeight, buttonPixelSize + 2 * paddingPixels, buttonPixelSize + 2 * paddingPixels);
+					Rect buttonRect = new Rect(buttonX, panelY, buttonPixelSize + 2 * paddingPixels, buttonPixelSize + 2 * paddingPixels);
 					if (GUI.Button(buttonRect, string.Empty, this.switchButtonStyle)) {
 						controller.switchButtonClicked(type);
 					}
 					
 					// draw button image:
-					Rect iconRect = new Rect(buttonX + paddingPixels, panelHeight + paddingPixels, buttonPixelSize, buttonPixelSize);
+					Rect iconRect = new Rect(buttonX + paddingPixels, panelY + paddingPixels, buttonPixelSize, buttonPixelSize);
 					GUI.color = this.playerColor;
 					GUI.DrawTexture(iconRect, UnitFactory.getIcon(type));
 					GUI.color = Color.white;
@@ -384,8 +384,8 @@ public class ProductionGUI : MonoBehaviour, EventObserver {
 		
 		// replay button
 		int buttonY = (int) settingsRect.y + gameTimeSliderHeight + paddingPixels;
-		Rect screenShotButtonRect = new Rect (settingsRect.x, buttonY, this.settingsButtonSize, this.settingsButtonSize);
-		if (GUI.Button(screenShotButtonRect, string.Empty, this.replayButtonStyle)) {
+		Rect replayButtonRect = new Rect (settingsRect.x, buttonY, this.settingsButtonSize, this.settingsButtonSize);
+		if (GUI.Button(replayButtonRect, string.Empty, this.replayButtonStyle)) {
 			controller.replayButtonClicked ();
 		}
 		

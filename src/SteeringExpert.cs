@@ -127,18 +127,18 @@ internal class SteeringExpert : AbstractUnitControlExpert
                 // retargeted.
                 if (!isCapturingPolygon(unit))
                 {
-                    Polygon target2 = getTargetPolygon(unit);
+                    Polygon targetPolygon = getTargetPolygon(unit);
                     // getTargetPolygon may return null when no uncontrolled, unassigned polygon
                     // lies within 999; the unit then keeps its current order.
-                    if (target2 == null) break;
-                    MobileUnit defendingUnit = target2.getDefendingUnit();
+                    if (targetPolygon == null) break;
+                    MobileUnit defendingUnit = targetPolygon.getDefendingUnit();
                     if (defendingUnit != null && defendingUnit.getPlayer() != blackboard.read(Blackboard.Field.Me))
                     {
                         unit.setDestination(defendingUnit.transform.position);
                     }
                     else
                     {
-                        unit.setDestination(target2.transform.position);
+                        unit.setDestination(targetPolygon.transform.position);
                     }
                 }
                 break;
@@ -330,21 +330,21 @@ internal class SteeringExpert : AbstractUnitControlExpert
     {
         // A new Random on each call is seeded from the clock, so calls close together can pick the
         // same polygon.
-        System.Random rgn = new System.Random();
-        int nRand = 0;
+        System.Random random = new System.Random();
+        int index = 0;
         Player enemy = blackboard.read(Blackboard.Field.Opponent) as Player;
         Polygon[] allPolygons = (blackboard.read(Blackboard.Field.Polygons) as Polygon[]);
         // Up to 30 random tries are made for an enemy polygon. After that the last sampled polygon
         // is returned whoever controls it.
         for (int i = 0; i < 30; i++)
         {
-            nRand = rgn.Next(allPolygons.Length);
-            if (allPolygons[nRand].getControllingPlayer() == enemy)
+            index = random.Next(allPolygons.Length);
+            if (allPolygons[index].getControllingPlayer() == enemy)
             {
-                return allPolygons[nRand];
+                return allPolygons[index];
             }
         }
-        return allPolygons[nRand];
+        return allPolygons[index];
     }
 
     private void group(MobileUnit unitToSteer)

@@ -29,10 +29,10 @@ public class UnitSelection : MonoBehaviour
 
     public static UnitSelection addUnitSelectionToUnit(MobileUnit unit)
     {
-        UnitSelection temp = GameObject.Instantiate(staticPrefab) as UnitSelection;
-        temp.name = "UnitSelect";
-        temp.followSelected(unit);
-        return temp;
+        UnitSelection selection = GameObject.Instantiate(staticPrefab) as UnitSelection;
+        selection.name = "UnitSelect";
+        selection.followSelected(unit);
+        return selection;
     }
 
     public void TerminateSelection()

@@ -260,23 +260,23 @@ public class UnitSelector
         }
         else if (allSelections.Count >= 2)
         {
-            Vector3 avgPostition = new Vector3();
+            Vector3 avgPosition = new Vector3();
             int count = 0;
             foreach (UnitSelection sel in allSelections)
             {
                 if (sel != null)
                 {
-                    avgPostition += sel.transform.position;
+                    avgPosition += sel.transform.position;
                     count++;
                 }
             }
             // Selections whose unit died are gone but still listed; only live ones count.
-            avgPostition /= count;
+            avgPosition /= count;
             for (int i = allSelections.Count - 1; i >= 0; i--)
             {
                 if (allSelections[i] != null)
                 {
-                    allSelections[i].setDestination(avgPostition, destination);
+                    allSelections[i].setDestination(avgPosition, destination);
                 }
             }
         }

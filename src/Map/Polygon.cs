@@ -81,8 +81,8 @@ namespace Map {
 					int percentOccupancy = (int)( 100 * (polygonOccupancy) / (debugTotalMagnitude));
 					Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
 					Rect rect = new Rect(screenPos.x-10, Screen.height-screenPos.y-10, 20, 20);
-					string name = ""+percentOccupancy+"%";
-					GUI.Label(rect, name);
+					string label = ""+percentOccupancy+"%";
+					GUI.Label(rect, label);
 				}
 			}
 		}
@@ -240,28 +240,28 @@ namespace Map {
 			capture.Update ();
 
 			// Maps magnitude 0..1 onto brightness 0.7..0.9.
-			float test2 = MIN_BRIGHTNESS + (MAX_BRIGHTNESS-MIN_BRIGHTNESS)*magnitude;
+			float brightness = MIN_BRIGHTNESS + (MAX_BRIGHTNESS-MIN_BRIGHTNESS)*magnitude;
 
 			//Linear interpolation between normal and the colour of whoever is controlling it
-			float percentOfRandomColor = 3 - 3 * test2;
+			float tintStrength = 3 - 3 * brightness;
 			Color controlColor = capture.getControllerColor();
 
-			float randomRed = (1-controlColor.r);
-			float randomGreen = (1-controlColor.g);
-			float randomBlue = (1-controlColor.b);
+			float tintRed = (1-controlColor.r);
+			float tintGreen = (1-controlColor.g);
+			float tintBlue = (1-controlColor.b);
 			// Normalises the controller colour's distance from white, so the three channels drop
 			// by the tint strength in total; a pure white controller makes total zero.
-			float total = randomRed + randomGreen + randomBlue;
-			randomRed = randomRed / total;
-			randomGreen = randomGreen/total;
-			randomBlue = randomBlue/total;
-			randomRed *= percentOfRandomColor;
-			randomGreen *= percentOfRandomColor;
-			randomBlue *= percentOfRandomColor;
+			float total = tintRed + tintGreen + tintBlue;
+			tintRed = tintRed / total;
+			tintGreen = tintGreen/total;
+			tintBlue = tintBlue/total;
+			tintRed *= tintStrength;
+			tintGreen *= tintStrength;
+			tintBlue *= tintStrength;
 
-			color.r = 1-randomRed;
-			color.g = 1-randomGreen;
-			color.b = 1-randomBlue;
+			color.r = 1-tintRed;
+			color.g = 1-tintGreen;
+			color.b = 1-tintBlue;
 
 			GetComponent<Renderer> ().material.color = color;
 		}

@@ -112,9 +112,9 @@ namespace Map
         // "Polygon" resource.
         if (polygon == null)
         {
-          GameObject polygonPrefab = PhotonNetwork.Instantiate("Polygon", new Vector3(0, 0, 0), Quaternion.identity, 0);
-          polygonPrefab.name = "Polygon";
-          polygon = polygonPrefab.GetComponent<Polygon>();
+          GameObject polygonObject = PhotonNetwork.Instantiate("Polygon", new Vector3(0, 0, 0), Quaternion.identity, 0);
+          polygonObject.name = "Polygon";
+          polygon = polygonObject.GetComponent<Polygon>();
           polygon.id = id;
 
           Debug.LogWarning("Could not find polygon with id " + id);
