@@ -60,7 +60,7 @@ public class AttackerRanged : AttackerUnit {
         return timeToHide > 0;
     }
 
-    new internal void OnDisable()
+    internal void OnDisable()
     {
         if (laserSoundInstance != null)
         {
@@ -77,7 +77,7 @@ public class AttackerRanged : AttackerUnit {
         particles = turret.GetComponent<ParticleSystem>();
         Color particleColor = getPlayer().color;
         particleColor.a = 0.5f;
-        particles.GetComponent<ParticleSystem>().startColor = particleColor;
+        particles.startColor = particleColor;
     }
 
     protected override void unitUpdate()

@@ -512,7 +512,7 @@ public abstract class MobileUnit : Unit
 
     private void OnCollisionEnter(Collision collision)
     {
-        Unit unit = collision.gameObject.GetComponent<Unit>() as Unit;
+        Unit unit = collision.gameObject.GetComponent<Unit>();
         if (unit != null) {
             // Only a live friendly mobile unit is recorded; enemy contact plays a sound only if
             // the other unit is visible and AI-owned.

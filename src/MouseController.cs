@@ -161,7 +161,7 @@ public class MouseController : MonoBehaviour, EventObserver
                     validTouches++;
                     firstTouch = touch;
 
-                    Ray ray = Camera.main.ScreenPointToRay((Vector3)firstTouch.Value.position);
+                    Ray ray = Camera.main.ScreenPointToRay(firstTouch.Value.position);
                     // Ray length is 10 units, so anything further from the camera is never hit.
                     Physics.Raycast(ray, out hit, 10f);
                 }
@@ -171,7 +171,7 @@ public class MouseController : MonoBehaviour, EventObserver
                     validTouches++;
                     secondTouch = touch;
 
-                    Ray secondRay = Camera.main.ScreenPointToRay((Vector3)secondTouch.Value.position);
+                    Ray secondRay = Camera.main.ScreenPointToRay(secondTouch.Value.position);
                     Physics.Raycast(secondRay, out hit2, 10f);
                     // Only the first two valid touches are used; any more are ignored.
                     break;

@@ -33,8 +33,7 @@ public class PhotonNetwork
   {
     // Loads the prefab from Resources by name; a missing prefab makes Instantiate fail.
     GameObject prefab = (GameObject) Resources.Load(name, typeof(GameObject));
-    var go = UnityEngine.Object.Instantiate(prefab, position, rotation) as GameObject;
-    return go;
+    return UnityEngine.Object.Instantiate(prefab, position, rotation) as GameObject;
   }
 
   /// <summary>

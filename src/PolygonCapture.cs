@@ -204,7 +204,7 @@ public class PolygonCapture
     if (capturingPlayer != null && capturingPlayer != controllingPlayer)
     {
       // Uses game time, so a pause or a speed change scales the capture the same way.
-      remainingTimeToCapture -= (double) GameTime.deltaTime;
+      remainingTimeToCapture -= GameTime.deltaTime;
       if (remainingTimeToCapture <= 0)
       {
         // Ownership changes only once the countdown reaches zero, and the capture then starts

@@ -284,8 +284,7 @@ public class Production : UnitQueue, EventObserver
     private void updateProductionSwitch()
     {
         double delta = GameTime.deltaTime * SWITCH_PER_SECOND;
-        var numOfCommanders = numberOfCommanders(); 
-        delta += GameTime.deltaTime * Commander.getBonus(numOfCommanders, player);
+        delta += GameTime.deltaTime * Commander.getBonus(numberOfCommanders(), player);
         if (CheatMode.isCheating(player))
         {
             delta *= 20;
@@ -344,8 +343,7 @@ public class Production : UnitQueue, EventObserver
 
             if (newUnit is MobileUnit)
             {
-                var commanders = numberOfCommanders();
-                double spawnHealth = Commander.getSwitchSpawnHealth(commanders, player);
+                double spawnHealth = Commander.getSwitchSpawnHealth(numberOfCommanders(), player);
                 (newUnit as MobileUnit).addHealth(spawnHealth);
             }
             (newUnit as Unit).spawn();

@@ -47,7 +47,6 @@ internal class ProductionExpert : AbstractExpert
         // run.
         foreach (UnitType unit in typesNeeded)
         {
-            string s = string.Empty + unit;
             // Noop if unit is already in the queue
             if (currentTypes.Contains(unit))
             {

@@ -319,7 +319,7 @@ public class ProductionGUI : MonoBehaviour, EventObserver {
 		int upgradeLevel = unit.getUpgradeLevel();
 		if (upgradeLevel > 0) {
 			Texture icon = Icons.getUpgradeIcon(upgradeLevel);
-			float ratio = (float)icon.height/(float)icon.width;
+			float ratio = (float)icon.height/icon.width;
 			int width = (int) (buttonRect.width * upgradeIconSize);
 			int height = (int) (width * ratio);
 			GUI.color = this.upgradeColor;

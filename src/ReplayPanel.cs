@@ -121,8 +121,7 @@ public class ReplayPanel : MonoBehaviour {
 
 		} else {
 			// restart the current level:
-			string name = Application.loadedLevelName;
-			Application.LoadLevel(name);
+			Application.LoadLevel(Application.loadedLevelName);
 
 		}
 	}

@@ -212,8 +212,7 @@ internal class SteeringExpert : AbstractUnitControlExpert
             // checks never fire on null.
             return 99999;
         }
-        double dist = (unit.transform.position - enemy.getPosition()).magnitude;
-        return dist;
+        return (unit.transform.position - enemy.getPosition()).magnitude;
     }
 
     private double distanceToMyBase(Vector3 position)

@@ -21,7 +21,7 @@ public class SupplyUnit : MonoBehaviour
     void OnTriggerEnter(Collider other)
     {
         // Take the game object from the collider and turn it into a unit
-        Unit otherUnit = other.gameObject.GetComponent<Unit>() as Unit;
+        Unit otherUnit = other.gameObject.GetComponent<Unit>();
 
         if(otherUnit != null) {
             // Touching the target, or any unit not owned by the local player, uses up the supply

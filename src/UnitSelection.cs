@@ -29,7 +29,7 @@ public class UnitSelection : MonoBehaviour
 
     public static UnitSelection addUnitSelectionToUnit(MobileUnit unit)
     {
-        UnitSelection selection = GameObject.Instantiate(staticPrefab) as UnitSelection;
+        UnitSelection selection = GameObject.Instantiate(staticPrefab);
         selection.name = "UnitSelect";
         selection.followSelected(unit);
         return selection;

@@ -180,11 +180,8 @@ namespace Map {
 					return 1;
 				}
 				
-				Vector3 xv = x;
-				Vector3 yv = y;
-				
-				float xAngle = clockwiseAngle(awayFromPolygon, xv);
-				float yAngle = clockwiseAngle(awayFromPolygon, yv);
+				float xAngle = clockwiseAngle(awayFromPolygon, x);
+				float yAngle = clockwiseAngle(awayFromPolygon, y);
 				if (xAngle < yAngle) {
 					return -1;
 				}
