@@ -45,7 +45,7 @@ public class PolygonCapture
       players = Object.FindObjectsOfType(typeof(Player)) as Player[];
       // Each player owns exactly 10 unit slots, so unit index n maps to player n / 10 and slot n %
       // 10.
-      numberOfUnits = 10 * players.Length;
+      numberOfUnits = UnitQueue.QUEUE_SIZE * players.Length;
     }
 
     this.vertices = vertices;
@@ -82,7 +82,7 @@ public class PolygonCapture
     if (controllingPlayer == null || controllingPlayer.isDefeated())
       return null;
 
-    for (int i = 0; i < 10; i++)
+    for (int i = 0; i < UnitQueue.QUEUE_SIZE; i++)
     {
       IUnit unit = controllingPlayer.production.units[i];
       if (unit is MobileUnit && isOnPolygon(unit as MobileUnit))
@@ -148,8 +148,8 @@ public class PolygonCapture
 
   private IUnit getUnit(int number)
   {
-    int playerNumber = number / 10;
-    int unitNumber = number % 10;
+    int playerNumber = number / UnitQueue.QUEUE_SIZE;
+    int unitNumber = number % UnitQueue.QUEUE_SIZE;
 
     Player player = players[playerNumber];
     // Defeated players count as having no units.

@@ -94,7 +94,7 @@ public class ProductionGUI : MonoBehaviour, EventObserver {
 		this.paddingPixels = this.totalPaddingWidth / 11;
 		// Example: 1000 px wide, 80 percent and 10 percent padding give width 800, padding total
 		// 100, gaps of 9 and buttons of (800-100)/10 = 70.
-		this.buttonPixelSize = (this.width - this.totalPaddingWidth) / 10;
+		this.buttonPixelSize = (this.width - this.totalPaddingWidth) / UnitQueue.QUEUE_SIZE;
 		this.progressBarPixelHeight = this.progressBarHeight * this.buttonPixelSize / 100;
 		// Thin bars get a fixed 3 pixel gap; from 10 pixels up the gap is a third of the bar.
 		this.progressBarPadding = this.progressBarPixelHeight <= 9 ? 3 : this.progressBarPixelHeight / 3;
@@ -132,7 +132,7 @@ public class ProductionGUI : MonoBehaviour, EventObserver {
 		GUI.DrawTexture(this.boxRect, this.boxTexture, ScaleMode.StretchToFill);
 		
 		// draw unit buttons
-		for (int i = 0; i < 10; i++) {
+		for (int i = 0; i < UnitQueue.QUEUE_SIZE; i++) {
 			this.showUnitButton(i, (int) this.boxRect.y);
 		
 		}

@@ -44,7 +44,7 @@ public class ProductionGUIController {
 			// Any non-null unit clears the selection and closes the switch panel first; the index
 			// is then set again if the unit is still in the queue.
 			this.gui.switchPanelEnabled = false;
-			for (int i = 0; i < 10; i++) {
+			for (int i = 0; i < UnitQueue.QUEUE_SIZE; i++) {
 				if (queue.units[i] == unit)
 					this.unitSelected = i;
 			}
@@ -56,7 +56,7 @@ public class ProductionGUIController {
 			unitSelected = -1;
 			this.gui.switchPanelEnabled = false;
 		} else {
-			for (int i = 0; i < 10; i++) {
+			for (int i = 0; i < UnitQueue.QUEUE_SIZE; i++) {
 				if (queue.units[i] == unit)
 					unitSelected = i;
 			}

@@ -132,7 +132,7 @@ public class VisibilityMonitor : MonoBehaviour, EventObserver
         }
 
         // Each production holds exactly 10 unit slots.
-        for (int j = 0; j < 10; j++) {
+        for (int j = 0; j < UnitQueue.QUEUE_SIZE; j++) {
             IUnit unit = player.production.units[j];
             if (unit is MobileUnit && unit.isAlive()) {
                 updateUnitVisibility(p, unit as MobileUnit);
@@ -147,7 +147,7 @@ public class VisibilityMonitor : MonoBehaviour, EventObserver
         for (int i = 0; i < players.Length; i++) {
             Player other = players[i];
             if (other != player && !other.isDefeated()) {
-                for (int j = 0; j < 10; j++) {
+                for (int j = 0; j < UnitQueue.QUEUE_SIZE; j++) {
                     IUnit otherUnit = other.production.units[j];
                     if (canSee(seeingUnit, otherUnit)) {
                         visibility[p].Add(otherUnit as Unit);
@@ -174,7 +174,7 @@ public class VisibilityMonitor : MonoBehaviour, EventObserver
         }
 
         IUnit[] units = player.production.units;
-        for(int i = 0; i < 10; i++) {
+        for(int i = 0; i < UnitQueue.QUEUE_SIZE; i++) {
             if (units[i] is Cloaker && units[i].isAlive()) {
                 cloakNearbyUnits(units[i] as Cloaker, units, p);
             }
@@ -232,7 +232,7 @@ public class VisibilityMonitor : MonoBehaviour, EventObserver
         for (int i = 0; i < players.Length; i++) {
             Player other = players[i];
             if (other != seeingPlayer && !other.isDefeated()) {
-                for (int j = 0; j < 10; j++) {
+                for (int j = 0; j < UnitQueue.QUEUE_SIZE; j++) {
                     IUnit otherUnit = other.production.units[j];
                     bool unitIsVisible = canSee(seeingPlayer, otherUnit);
                     bool typeIsDetected = canSeeType(seeingPlayer, otherUnit);
@@ -257,7 +257,7 @@ public class VisibilityMonitor : MonoBehaviour, EventObserver
 
         // Detector range takes priority over a visibility range; cloaking then drops any range to
         // about 1.
-        float detectionDist = 3.0f;
+        float detectionDist = DEFAULT_DETECTION_DIST;
         if (seeing is UnitVisibility) {
             detectionDist = (seeing as UnitVisibility).visibilityRange();
         }
