@@ -36,8 +36,7 @@ namespace Play
 			Engine.registerScene(menu, buildMenu);
 			Engine.registerScene(modernMenu, buildModernMenu);
 			foreach (string scene in levelScenes) {
-				string name = scene;
-				Engine.registerScene(name, () => buildLevel(name == modernLevel));
+				Engine.registerScene(scene, () => buildLevel(scene == modernLevel));
 			}
 			registerPrefabs();
 			Engine.loadScene(modern ? modernMenu : menu);

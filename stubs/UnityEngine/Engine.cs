@@ -376,10 +376,10 @@ namespace UnityEngine
 				foreach (Coroutine waiting in coroutines.Where(w => w.wait == c).ToList()) step(waiting);
 				return;
 			}
-			object y = c.routine.Current;
-			if (y is IEnumerator nested) y = startCoroutine(c.owner, nested);
-			c.wait = y;
-			c.readyFrame = y is WaitForEndOfFrame && !endOfFrame ? frameCount : frameCount + 1;
+			object yielded = c.routine.Current;
+			if (yielded is IEnumerator nested) yielded = startCoroutine(c.owner, nested);
+			c.wait = yielded;
+			c.readyFrame = yielded is WaitForEndOfFrame && !endOfFrame ? frameCount : frameCount + 1;
 		}
 
 		// ---- Instantiate, as Unity's serializer copies ----

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The AI opponent (job 24) and its debug overlay (job 25), through the start's level scenes.
+/// The AI opponent and its debug overlay, through the start's level scenes.
 /// </summary>
 public class AITests
 {

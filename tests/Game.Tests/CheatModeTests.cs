@@ -45,19 +45,19 @@ public class CheatModeTests
 		TestGame.level("Level1");
 		TestGame.play();
 		CheatMode cheat = TestGame.find<CheatMode>();
-		MobileUnit guard = place("AttackerStrong", player("Player"), new Vector3(-3, 0, 0));
+		MobileUnit unit = place("AttackerStrong", player("Player"), new Vector3(-3, 0, 0));
 
 		cheat.cheatingPlayer = player("AI");
-		float honest = moved(guard, 0.5f);
-		double health = guard.getHealth();
-		guard.damage(0.25);
-		Assert.True(guard.getHealth() < health);
+		float honest = moved(unit, 0.5f);
+		double health = unit.getHealth();
+		unit.damage(0.25);
+		Assert.True(unit.getHealth() < health);
 
 		cheat.cheatingPlayer = player("Player");
-		float cheating = moved(guard, 0.5f);
-		health = guard.getHealth();
-		guard.damage(0.25);
-		Assert.Equal(health, guard.getHealth());
+		float cheating = moved(unit, 0.5f);
+		health = unit.getHealth();
+		unit.damage(0.25);
+		Assert.Equal(health, unit.getHealth());
 		Assert.InRange(cheating / honest, 2.7f, 3.3f);
 	}
 

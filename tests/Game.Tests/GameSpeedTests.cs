@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 21: the bottom panel's game speed slider, its pause button with the panel's Continue and
+/// The bottom panel's game speed slider, its pause button with the panel's Continue and
 /// Quit, and its replay button with Restart (GameTime, ProductionGUI, ReplayPanel).
 /// </summary>
 public class GameSpeedTests

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 22: a health bar over every visible unit of a base's queue, as wide as its health
+/// A health bar over every visible unit of a base's queue, as wide as its health
 /// (HealthBarGUI), and the modern level's bars that change texture with health instead
 /// (HealthBarGUIModern).
 /// </summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 27: the modern level, reached from the modern menu's Start: its bases produce, the AI steers
+/// The modern level, reached from the modern menu's Start: its bases produce, the AI steers
 /// its units but leaves its queue as the level set it (AIPlayerControllerModern), and the bottom
 /// bar pauses and quits to the modern menu (BottomBarGUI).
 /// </summary>

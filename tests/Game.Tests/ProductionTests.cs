@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 12 and 13: a base's queue produces its units in turn beside the base, faster with more
+/// A base's queue produces its units in turn beside the base, faster with more
 /// territory (Production, PolygonProductionBoost, ProductionGUI); a slot switches to another type
 /// through the switch panel, faster with commanders (ProductionGUIController, Commander).
 /// </summary>
@@ -39,7 +39,7 @@ public class ProductionTests
 		// Slot 0's bar shows its progress: 0.1 a second, times 1.5 for the held polygon.
 		Assert.InRange(home().getProgress(), 0.3, 0.33);
 		Assert.NotNull(TestGame.drawn("AttackerStrong"));
-		Assert.Equal(10, Engine.drawn.Count(d => d.text == "unitButtonStyle"));
+		Assert.Equal(UnitQueue.QUEUE_SIZE, Engine.drawn.Count(d => d.text == "unitButtonStyle"));
 
 		TestGame.command("run 5");
 		Unit first = home().units[0] as Unit;

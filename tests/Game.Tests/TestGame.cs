@@ -6,7 +6,7 @@ using Play;
 
 /// <summary>
 /// Drives the game as the start (examples/Play) does: its scenes, its commands, the game's own
-/// buttons. Shared by the tests of every job.
+/// buttons. Shared by every test class.
 /// </summary>
 static class TestGame
 {

@@ -86,9 +86,9 @@ public class TokenTests
 	public void aPackChosenInTheShopAddsNothingAndReportsBillingNotSupported()
 	{
 		TestGame.menu();
-		TextWriter errors = Console.Error;
-		StringWriter log = new StringWriter();
-		Console.SetError(log);
+		TextWriter console = Console.Error;
+		StringWriter errors = new StringWriter();
+		Console.SetError(errors);
 		try {
 			// The token panel, top left, opens the shop.
 			TestGame.command("click 96 30");
@@ -96,9 +96,9 @@ public class TokenTests
 			// The first of the four packs.
 			TestGame.command("click 480 210");
 		} finally {
-			Console.SetError(errors);
+			Console.SetError(console);
 		}
-		Assert.Contains("Billing not supported", log.ToString());
+		Assert.Contains("Billing not supported", errors.ToString());
 		Assert.Equal(0, CreditTokens.getTokens());
 	}
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 14: upgraders earn upgrades; the upgrade button and then a unit button spend them on that
+/// Upgraders earn upgrades; the upgrade button and then a unit button spend them on that
 /// unit's type, whose stats and icon show the level (Upgrader, PlayerUpgrades, ProductionGUI,
 /// Icons).
 /// </summary>
@@ -67,7 +67,7 @@ public class UpgradeTests
 
 		TestGame.click("upgradeButtonStyle");
 		ProductionTests.clickSlot(0);
-		Assert.Equal(3, slot(0).getUpgradeLevel());
+		Assert.Equal(PlayerUpgrades.MAX_UPGRADES, slot(0).getUpgradeLevel());
 		Assert.Equal(1, upgrades().getAvailableUpgrades());
 		Assert.True(upgradeButtonShown());
 		Assert.NotNull(TestGame.drawn("upgradeicon3"));
