@@ -174,14 +174,14 @@ public class LevelSelectionScreen : MonoBehaviour
                     unlockLevelClicked(level);
 
                 GUI.DrawTexture(btnRect, levelLockedImage);
-                int tokenBigDim = (int) btnRect.height / 3;
+                int tokenSize = (int) btnRect.height / 3;
                 // The token icon sits just below the locked level, ending at its centre, with the
                 // cost text to its right.
-                Rect tokenCostTexRect = new Rect(btnRect.x+btnRect.width/2-tokenBigDim, btnRect.y+btnRect.height+btnRect.height/10, tokenBigDim, tokenBigDim); 
+                Rect tokenCostTexRect = new Rect(btnRect.x+btnRect.width/2-tokenSize, btnRect.y+btnRect.height+btnRect.height/10, tokenSize, tokenSize); 
                 GUI.DrawTexture(tokenCostTexRect, Monetization.TokenPanel.tokenIcon());
 
-                Rect tokenCostRect = new Rect(tokenCostTexRect.x + tokenBigDim, btnRect.y+btnRect.height+tokenBigDim/8, btnRect.width - tokenBigDim, tokenBigDim);
-                tokenCostTextStyle.fontSize = tokenBigDim;
+                Rect tokenCostRect = new Rect(tokenCostTexRect.x + tokenSize, btnRect.y+btnRect.height+tokenSize/8, btnRect.width - tokenSize, tokenSize);
+                tokenCostTextStyle.fontSize = tokenSize;
                 GUI.Label (tokenCostRect, string.Empty + level.tokenCost, tokenCostTextStyle);
 
             }

@@ -3,7 +3,7 @@ using Game;
 
 public class MultiplayerMode : MonoBehaviour
 {
-	private PhotonView pw;
+	private PhotonView photonView;
 	private GameObject baseObj;
 	private GameObject playerObj;
 	private bool checkForBases;
@@ -12,7 +12,7 @@ public class MultiplayerMode : MonoBehaviour
 
 	void Start ()
 	{
-		pw = GetComponent<PhotonView> ();
+		photonView = GetComponent<PhotonView> ();
 		WaitForSecondPlayer ();
 	}
 
@@ -31,9 +31,9 @@ public class MultiplayerMode : MonoBehaviour
 			// The master tells the other client it is ready; that client then runs its own check
 			// and broadcasts bothPlayersLoaded, buffered for late joiners.
 			if (PhotonNetwork.isMasterClient) {
-				PhotonNetwork.RPC (pw, "FirstPlayerReady", PhotonTargets.Others);
+				PhotonNetwork.RPC (photonView, "FirstPlayerReady", PhotonTargets.Others);
 			} else {
-				PhotonNetwork.RPC (pw, "bothPlayersLoaded", PhotonTargets.AllBuffered);
+				PhotonNetwork.RPC (photonView, "bothPlayersLoaded", PhotonTargets.AllBuffered);
 			}
 		}
 	}
@@ -48,7 +48,7 @@ public class MultiplayerMode : MonoBehaviour
 			// Only the non-master sends initMultiplayer, buffered to all, so each client creates
 			// its own base and player once the second player exists.
 			if(!PhotonNetwork.isMasterClient)
-				PhotonNetwork.RPC(pw, "initMultiplayer", PhotonTargets.AllBuffered);
+				PhotonNetwork.RPC(photonView, "initMultiplayer", PhotonTargets.AllBuffered);
 		} else {
 			// Offline play has no second client, so loading completes at once.
 			EventDispatcher.dispatch(Events.BothPlayersLoaded);
@@ -80,7 +80,7 @@ public class MultiplayerMode : MonoBehaviour
 			// The master sends 1 and the other client sends 2; this number sets each side's object
 			// names and colour.
 			int playerNumber = PhotonNetwork.isMasterClient? 1 : 2;
-			PhotonNetwork.RPC(pw, "SetUpBaseAndPlayerParameters", PhotonTargets.AllBuffered, playerNumber, baseId, playerId);
+			PhotonNetwork.RPC(photonView, "SetUpBaseAndPlayerParameters", PhotonTargets.AllBuffered, playerNumber, baseId, playerId);
 			checkForBases = true;
 		} else {
 			baseObj = PhotonNetwork.Instantiate ("Base", new Vector3 (-10, 3, 0), Quaternion.Euler (90, 0, 0), 0);
@@ -91,7 +91,7 @@ public class MultiplayerMode : MonoBehaviour
 			int baseId = baseObj.GetComponent<PhotonView> ().viewID;
 			int playerId = playerObj.GetComponent<PhotonView> ().viewID;
 			int playerNumber = PhotonNetwork.isMasterClient? 1 : 2;
-			PhotonNetwork.RPC(pw, "SetUpBaseAndPlayerParameters", PhotonTargets.AllBuffered, playerNumber, baseId, playerId);
+			PhotonNetwork.RPC(photonView, "SetUpBaseAndPlayerParameters", PhotonTargets.AllBuffered, playerNumber, baseId, playerId);
 		}
 	}
 

@@ -47,13 +47,13 @@ public class ReplayPanel : MonoBehaviour {
 			x = Screen.width / 2 - width / 2;
 		int y = Screen.height / 2 - height / 2;
 		this.boxRect = new Rect(x, y, width, height);
-		int textTopPadding = y + this.topPadding * height / 100;
-		this.textRect = new Rect(x + 10, textTopPadding, width - 20, height / 4);
+		int textYPos = y + this.topPadding * height / 100;
+		this.textRect = new Rect(x + 10, textYPos, width - 20, height / 4);
 		int button1XPos = (int) this.boxRect.x + this.buttonXPosition * width / 100;
-		int buttonTopPadding = (int) this.boxRect.y + this.buttonYPosition * height / 100;
-		this.button1Rect = new Rect(button1XPos, buttonTopPadding, this.buttonSize, this.buttonSize);
+		int buttonYPos = (int) this.boxRect.y + this.buttonYPosition * height / 100;
+		this.button1Rect = new Rect(button1XPos, buttonYPos, this.buttonSize, this.buttonSize);
 		int button2XPos = (int) (this.boxRect.x + this.boxRect.width - this.buttonXPosition * width / 100 - this.buttonSize);
-		this.button2Rect = new Rect(button2XPos, buttonTopPadding, this.buttonSize, this.buttonSize);
+		this.button2Rect = new Rect(button2XPos, buttonYPos, this.buttonSize, this.buttonSize);
 
 		// The font scales with width, 40 pixels at 900 pixels wide; captions use half that size.
 		this.textStyle.fontSize = 40 * Screen.width / 900;
@@ -62,8 +62,8 @@ public class ReplayPanel : MonoBehaviour {
 		this.textStyleSmall.fontSize = this.textStyle.fontSize / 2;
 		this.textStyleSmall.alignment = TextAnchor.MiddleCenter;
 		this.textStyleSmall.normal.textColor = this.textStyle.normal.textColor;
-		this.caption1Rect = new Rect (this.button1Rect.x, buttonTopPadding + buttonSize + buttonSize/8, this.buttonSize, this.textStyleSmall.fontSize);
-		this.caption2Rect = new Rect (this.button2Rect.x, buttonTopPadding + buttonSize + buttonSize/8, this.buttonSize, this.textStyleSmall.fontSize);
+		this.caption1Rect = new Rect (this.button1Rect.x, buttonYPos + buttonSize + buttonSize/8, this.buttonSize, this.textStyleSmall.fontSize);
+		this.caption2Rect = new Rect (this.button2Rect.x, buttonYPos + buttonSize + buttonSize/8, this.buttonSize, this.textStyleSmall.fontSize);
 	}
 
 	internal void OnGUI() {
